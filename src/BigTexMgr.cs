@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using UnityEngine;
+using SystemInterface;
+
+public class BigTexDataParent
+{
+    public List<BigTexData> lstBigTexData;
+}
+
+public class BigTexData
+{
+    public string imageName;
+    public string scale;
+    public List<BigTexItemData> lstBigTexItemData;
+}
+
+public class BigTexItemData
+{
+    public string itemName;
+    public string pos;//格式x|y|z
+    List<float> m_lstPosValue;
+    /// <summary>
+    /// The pos string must hold at least three '|'-separated floats, for example "1|2.5|0". It is
+    /// parsed once and cached, and a parse error throws.
+    /// </summary>
+    public Vector3 GetPos()
+    {
+        if (m_lstPosValue == null)
+        {
+            m_lstPosValue = new List<float>();
+            string[] nameArray = pos.Split('|');
+            for (int i = 0; i < nameArray.Length; i++)
+            {
+                m_lstPosValue.Add(float.Parse(nameArray[i]));
+            }
+        }
+        return new Vector3(m_lstPosValue[0], m_lstPosValue[1], m_lstPosValue[2]);
+    }
+
+    /// <summary>
+    /// SetPos does not reset the cache, so after GetPos has run once it keeps returning the old
+    /// value.
+    /// </summary>
+    public void SetPos(Vector3 _pos)
+    {
+        pos = _pos.x + "|" + _pos.y + "|" + _pos.z;
+    }
+}

@@ -1,0 +1,85 @@
+using UnityEngine;
+using System.Collections;
+
+using System.Security.Cryptography;
+using System.Collections.Generic;
+
+public class LoadingPanel : UIBase {
+
+    public float pTime = 1.5f;
+
+    private void Start()
+    {
+
+        Application.targetFrameRate = 120;
+        StartCoroutine(ILoading());
+        if (SystemCaller.Instance.LanguageSwitch() == 0)
+        {
+            transform.Find("Image").gameObject.SetActive(false);
+        }
+    }
+
+    IEnumerator ILoading()
+    {
+        // Loads the save first. If 24 hours or more have passed since the saved timestamp, both
+        // power-ups are reset to 5 and the clock restarts.
+        PlayerData.Instance.Load();
+        int time = (int)(PlayerData.GetTimeStamp(true) - PlayerData.Instance.pTimestamp);
+        if (time >= (24 * 60 * 60))
+        {
+            PlayerData.Instance.pRangeBombFinishCount = 5;
+            PlayerData.Instance.pRangeChangeFinishCount = 5;
+            PlayerData.Instance.SaveTimestamp();
+        }
+
+        JsonLoad.Instance.LoadJson();
+        
+        // Waits one frame before the other screens are initialised.
+        yield return 0;
+
+        MainPanel mainPlane = (MainPanel)UIManage.Instance.GetPanel("MainPanel");
+        mainPlane.Init();
+        mainPlane.Hide();
+
+        if (SystemCaller.Instance.LanguageSwitch() == 1)
+        {
+            // Keeps the splash on screen for pTime seconds only when LanguageSwitch() returns 1.
+            yield return new WaitForSeconds(pTime);
+        }
+        // Each screen is initialised and then hidden, so its references exist before any other
+        // screen shows it.
+        ColorPanel colorPlane = (ColorPanel)UIManage.Instance.GetPanel("ColorPanel");
+        colorPlane.Init();
+        colorPlane.Hide();
+        SelectPanel selectPlane = (SelectPanel)UIManage.Instance.GetPanel("SelectPanel");
+        selectPlane.Init();
+        selectPlane.Hide();
+
+        StrainerPanel strainerPanel = (StrainerPanel)UIManage.Instance.GetPanel("StrainerPanel");
+        strainerPanel.Init();
+        strainerPanel.Hide();
+
+        SharePanel sharePanel = (SharePanel)UIManage.Instance.GetPanel("SharePanel");
+        sharePanel.Init();
+        sharePanel.Hide();
+
+        BigTexturePanel bigTexPlane = (BigTexturePanel)UIManage.Instance.GetPanel("BigTexturePanel");
+        bigTexPlane.Init();
+        bigTexPlane.Hide();
+
+        PayPanel payPanel = (PayPanel)UIManage.Instance.GetPanel("PayPanel");
+        payPanel.Init();
+        payPanel.Hide();
+
+        Hide();
+        mainPlane.Show();
+       
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+    
+}

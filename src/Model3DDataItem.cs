@@ -1,0 +1,57 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class Model3DDataItem {
+	public string name;
+	public string strColor;
+	public string pos;
+	public string nowColor="0.588|0.588|0.588|1";
+
+	private List<float> m_lstColorValue;
+	private List<float> m_lstPosValue;
+
+	public Model3DDataItem(){
+	}
+
+	/// <summary>
+	/// Parses strColor once as "r|g|b|a" and caches it; later calls reuse the cached values and
+	/// ignore any later change to strColor.
+	/// </summary>
+	public Color GetColor(){
+		if(m_lstColorValue == null){
+			m_lstColorValue = new List<float>();
+			string[] strArr = strColor.Split('|');
+			for(int i=0;i<strArr.Length;i++){
+				m_lstColorValue.Add(float.Parse(strArr[i]));
+			}
+		}
+		// The fourth parsed value is not used, so the returned alpha is always 1.
+		return new Color(m_lstColorValue[0],m_lstColorValue[1],m_lstColorValue[2],1);
+	}
+
+	public void SetColor(Color _color){
+		strColor = _color.r + "|" + _color.g + "|" + _color.b + "|" + _color.a;
+	}
+
+	public void SetNowColor(Color _color){
+		nowColor = _color.r + "|" + _color.g + "|" + _color.b + "|" + _color.a;
+	}
+
+	/// <summary>
+	/// Parses pos once as "x|y|z" and caches the result.
+	/// </summary>
+	public Vector3 GetPos(){
+		if(m_lstPosValue == null){
+			m_lstPosValue = new List<float>();
+			string[] strArr = pos.Split('|');
+			for(int i=0;i<strArr.Length;i++){
+				m_lstPosValue.Add(float.Parse(strArr[i]));
+			}
+		}
+		return new Vector3(m_lstPosValue[0],m_lstPosValue[1],m_lstPosValue[2]);
+	}
+
+	public void SetPos(Vector3 _pos){
+		pos = _pos.x + "|" + _pos.y + "|" + _pos.z;
+	}
+}
