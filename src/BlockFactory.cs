@@ -27,12 +27,12 @@ public class BlockFactory : MonoBehaviour
         // Block types 2 to 4; Random.Range with ints excludes the maximum.
         int num = Random.Range(2, 5);
         
-        GameObject go = CreatObj.GetInstance().GetObj("block" + num.ToString(), "Jump",transform);
+        GameObject go = ObjectPool.GetInstance().GetObj("block" + num.ToString(), "Jump",transform);
         // The first call also places a start block at x -1.4 and makes it current.
         if (currentBlock == null)
         {
             int num2 = Random.Range(2, 5);
-            GameObject go1 = CreatObj.GetInstance().GetObj("block" + num2.ToString(), "Jump", transform);
+            GameObject go1 = ObjectPool.GetInstance().GetObj("block" + num2.ToString(), "Jump", transform);
             go1.transform.position = new Vector3(-1.4f, 0, 0);
             blockArray.Add(go1);
             currentBlock = go1;

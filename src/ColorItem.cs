@@ -142,7 +142,7 @@ public class ColorItem : MonoBehaviour {
             return;
         m_colorPanel.pPixelManage.pClickColor = m_color;
         // In Filling mode the swatch number is also passed as the selected colour index.
-        if(PixelManage.Instance.pPixelModelType == EPixelModelType.Filling)
+        if(PixelManage.Instance.pPixelModelType == PixelModelType.D2)
         {
             m_colorPanel.pPixelManage.pPixelFillingColor.SelectPixelColorItem(m_iSelectNum);
         }

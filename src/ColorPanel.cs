@@ -268,7 +268,7 @@ public class ColorPanel : UIBase {
         }
         else if(m_yesBtn.gameObject == _obj)
         {
-            if(PixelManage.Instance.pPixelModelType == EPixelModelType.Filling)
+            if(PixelManage.Instance.pPixelModelType == PixelModelType.D2)
             {
                 m_bIsClear = false;
                 // m_bIsClear is false, so the swatches stay for when the screen is shown again.

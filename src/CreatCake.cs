@@ -60,7 +60,7 @@ public class CreatCake : MonoBehaviour
 
         //蛋糕
         int i = Random.Range(1,5);
-        GameObject cake = CreatObj.GetInstance().GetObj("cake"+i, "Ladder", transform.parent);
+        GameObject cake = ObjectPool.GetInstance().GetObj("cake"+i, "Ladder", transform.parent);
         GameManager.instance.RecycleCake(cake);
 
         //随机方向
@@ -98,7 +98,7 @@ public class CreatCake : MonoBehaviour
             if (num>10)
             {
                 GameManager.instance.can_rocket = false;
-                GameObject ss = CreatObj.GetInstance().GetObj("rocket", "Ladder", transform.parent);
+                GameObject ss = ObjectPool.GetInstance().GetObj("rocket", "Ladder", transform.parent);
                 ss.transform.localPosition = new Vector3(5*direction, cake.transform.localPosition.y + 10, 0);
                 ss.transform.DOMoveX(0, 1f);
             }

@@ -92,7 +92,7 @@ public class FreeFallUI : MonoBehaviour
         SystemCaller.Instance.FinishLevel("4");
 
         // Clears the pool before leaving the scene so pooled objects do not outlive it.
-        CreatObj.GetInstance().ObjPoolClear();
+        ObjectPool.GetInstance().Init();
         Application.LoadLevel(1);
     }
     public void ClickPauseButton()

@@ -105,7 +105,7 @@ public class GameManager : MonoBehaviour
         status = Status.Playing;
         cakeList.Clear();
 
-        GameObject cake = CreatObj.GetInstance().GetObj("cake1", "Ladder", GameObject.Find("CakeParent").transform);
+        GameObject cake = ObjectPool.GetInstance().GetObj("cake1", "Ladder", GameObject.Find("CakeParent").transform);
         RecycleCake(cake);
         cake.transform.localPosition = new Vector3(8, -3.77f, 0);
         if (cake.GetComponent<CreatCake>() != null)
@@ -201,7 +201,7 @@ public class GameManager : MonoBehaviour
              layer_Num++;
             //蛋糕
             int r = UnityEngine.Random.Range(1, 5);
-            GameObject cake = CreatObj.GetInstance().GetObj("cake" + r, "Ladder",cakeParent);
+            GameObject cake = ObjectPool.GetInstance().GetObj("cake" + r, "Ladder",cakeParent);
             RecycleCake(cake);
             if (cake.GetComponent<CreatCake>() != null)
             {

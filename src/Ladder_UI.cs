@@ -146,7 +146,7 @@ public class Ladder_UI : MonoBehaviour
        // The pool is cleared before the scene loads, so pooled objects are not left pointing at
        // destroyed ones.
        SystemCaller.Instance.FinishLevel("2");
-       CreatObj.GetInstance().ObjPoolClear();
+       ObjectPool.GetInstance().Init();
         Application.LoadLevel(1);
     }
 }

@@ -960,14 +960,3 @@ public class MainPanel : UIBase
     }
 
 }
-
-/// <summary>
-/// Keeps both frame textures of a gallery slot, so Refresh can switch between finished and
-/// unfinished without reloading.
-/// </summary>
-public class MainParentImageData
-{
-    public RawImage m_rawImage = null;
-    public Texture m_texGrayImage = null;
-    public Texture m_texFinishImage = null;
-}

@@ -57,6 +57,15 @@ public class ObjectPool
         untreatedObj.Add(temp);
         return temp;
     }
+    /// <summary>
+    /// 同 GetObj，并放到 parent 下
+    /// </summary>
+    public GameObject GetObj(string objName, string path, Transform parent)
+    {
+        GameObject temp = GetObj(objName, path);
+        temp.transform.SetParent(parent, false);
+        return temp;
+    }
     #endregion
     #region RecycleObj回收对象
     /// <summary>
