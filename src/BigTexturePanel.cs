@@ -421,7 +421,7 @@ public class BigTexturePanel : UIBase
     }
 
     /// <summary>
-    /// True once every part's +1 key is in the finished list; a set with no parts counts as
+    /// True once every part's id is in the finished list; a set with no parts counts as
     /// finished. Throws if the id is not in pDicBigTexData.
     /// </summary>
     private bool CheckBigTexFinish(int _id)
@@ -430,7 +430,7 @@ public class BigTexturePanel : UIBase
         BigTexData item = JsonLoad.Instance.pDicBigTexData[_id.ToString()];
         foreach (BigTexItemData itemData in item.lstBigTexItemData)
         {
-            int iIndex = int.Parse(itemData.itemName) + 1;
+            int iIndex = int.Parse(itemData.itemName);
             if (PlayerData.Instance.lstFinishName.Contains(iIndex.ToString()))
             {
                 iCount++;

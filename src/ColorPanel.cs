@@ -255,16 +255,27 @@ public class ColorPanel : UIBase {
                     SystemCaller.Instance.ADThirdShow_Function(2);
                 }
             }
-            // Set before Recycle and the scene load so that the Hide caused by ClearUI destroys
-            // the swatches.
+            // Set before Recycle and the scene load so that the Hide (below, or caused by ClearUI)
+            // destroys the swatches.
             m_bIsClear = true;
             PixelManage.Instance.Recycle();
+            // A part opened from the multi-part panel returns to it; its Show refreshes that part.
+            if(m_backUI == BackUI.BigTexture)
+            {
+                Hide();
+                PixelManage.Instance.ActiveInputControl(false);
+                ((MainPanel)UIManage.Instance.GetPanel("MainPanel")).Show();
+                ((BigTexturePanel)UIManage.Instance.GetPanel("BigTexturePanel")).Show();
+                return;
+            }
             UIManage.Instance.ClearUI();
             Application.LoadLevel("EmptyScene");
         }
         else if(m_finishBtn.gameObject == _obj)
         {
             ActiveFinishPanel(false);
+            // Every finished picture, 2D or 3D, passes this button, so Yes is offered from here.
+            m_yesBtn.gameObject.SetActive(true);
         }
         else if(m_yesBtn.gameObject == _obj)
         {

@@ -920,8 +920,8 @@ public class MainPanel : UIBase
     }
 
     /// <summary>
-    /// True only when every part of a multi-part picture is finished. Part names are stored as id+1
-    /// in lstFinishName, so part "41" counts when "42" is listed. An id with no entry returns
+    /// True only when every part of a multi-part picture is finished. Parts are stored by their own
+    /// id in lstFinishName, so part "41" counts when "41" is listed. An id with no entry returns
     /// false; an entry with an empty part list returns true, because 0 &gt;= 0.
     /// </summary>
     private bool CheckBigTexFinish(int _id)
@@ -932,7 +932,7 @@ public class MainPanel : UIBase
             BigTexData btdTemp = JsonLoad.Instance.pDicBigTexData[_id.ToString()];
             foreach (var item in btdTemp.lstBigTexItemData)
             {
-                int iTemp = int.Parse(item.itemName) + 1;
+                int iTemp = int.Parse(item.itemName);
                 if (PlayerData.Instance.lstFinishName.Contains(iTemp.ToString()))
                 {
                     iIsFinishCount += 1;

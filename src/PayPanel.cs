@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Dialog with a pay button and a back button; the pay branch of Click does nothing yet, only back
-/// hides the panel.
+/// Dialog with a pay button and a back button; pay asks the platform's purchase and, when paid,
+/// unlocks every picture and hides the panel; back hides the panel.
 /// </summary>
 public class PayPanel : UIBase
 {
@@ -32,7 +32,14 @@ public class PayPanel : UIBase
     {
         if (m_sureBtn.gameObject == _obj)
         {
-
+            if (SystemCaller.Instance.Purchase())
+            {
+                PlayerData.Instance.pPayFinish = 1;
+                PlayerData.Instance.Save();
+                ((MainPanel)UIManage.Instance.GetPanel("MainPanel")).Open();
+                ((BigTexturePanel)UIManage.Instance.GetPanel("BigTexturePanel")).Open();
+                Hide();
+            }
         }
         else if (m_backBtn.gameObject == _obj)
         {

@@ -19,7 +19,7 @@ public class PixelColorItem {
 	public void SetNearItem(){
 		string strKey = string.Empty;
 		int nX = x -1;
-		if(nX>0){
+		if(nX>=0){
 			strKey = nX +"-" +y;
 			SetPixelColorItem(strKey);
 		}
@@ -28,7 +28,7 @@ public class PixelColorItem {
 		SetPixelColorItem(strKey);
 
 		int nY = y-1;
-		if(nY>0){
+		if(nY>=0){
 			strKey = x +"-" +nY;
 			SetPixelColorItem(strKey);
 		}

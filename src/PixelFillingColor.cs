@@ -869,6 +869,11 @@ public class PixelFillingColor : MonoBehaviour
             // across calls.
             RangeBombFinishItem(tempItem.x, tempItem.y);
         }
+        else
+        {
+            // An empty queue ends the fill as the limit does: a limit of 0 is already reached.
+            RangeBombFinishItem(_x, _y, 0);
+        }
     }
 
     /// <summary>
@@ -1038,6 +1043,7 @@ public class PixelFillingColor : MonoBehaviour
             _fillColor.a = 0.3f;
             if (PlayerData.Instance.pErrorVibrate == 1)
             {
+                Handheld.Vibrate();
             }
         }
 

@@ -113,11 +113,11 @@ public class SelectPanel : UIBase
             }
             else
             {
-                // A 2D picture is tracked under ID plus one, e.g. picture 41 is stored as "42",
-                // for both the in-use list and the finish list.
+                // A 2D picture is in the in-use list under ID plus one, e.g. picture 41 as "42",
+                // and in the finish list under its own ID.
                 string name = (m_iNum + 1).ToString();
                 PlayerData.Instance.lstUseImageName.Remove(name);
-                PlayerData.Instance.RemoveFinishName(name);
+                PlayerData.Instance.RemoveFinishName(m_iNum.ToString());
                 PlayerData.Instance.Save();
                 PixelManage.Instance.Create2D(m_iNum, true);
             }
