@@ -88,7 +88,6 @@ public class FreeFallUI : MonoBehaviour
             SystemCaller.Instance.ADThirdShow_Function(1);
         }
 
-        // FinishLevel and the ad run again when called from ClickMainButton.
         SystemCaller.Instance.FinishLevel("4");
 
         // Clears the pool before leaving the scene so pooled objects do not outlive it.
@@ -119,13 +118,6 @@ public class FreeFallUI : MonoBehaviour
     }
     public void ClickMainButton()
     {
-        if (!string.IsNullOrEmpty(SystemCaller.Instance.ADThirdCtl_Function()) &&
-                int.Parse(SystemCaller.Instance.ADThirdCtl_Function().Substring(3, 1)) == 1)
-        {
-            SystemCaller.Instance.ADThirdShow_Function(1);
-        }
-
-        SystemCaller.Instance.FinishLevel("4");
         MainPanel();
     }
     #endregion

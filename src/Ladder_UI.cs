@@ -120,7 +120,7 @@ public class Ladder_UI : MonoBehaviour
         pauseBtn.transform.localScale = Vector3.zero;
         // The main screen shows the best score copied from the retry panel text.
         m_maxScoreText.text = maxScoreText.text;
-        GameObject myMaxScoreText= GameObject.Find("Canvas/Main Camera/UIPanel/myMaxScore");
+        GameObject myMaxScoreText= m_maxScoreText.gameObject;
         myMaxScoreText.SetActive(true);
         SoundManager.GetInstance().PlaySound("Ladder/Button");
     }
