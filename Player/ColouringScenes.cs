@@ -110,7 +110,7 @@ public static class ColouringScenes
         Box(strip.gameObject, "ColorDrag", 1800, -72, 4800, 288);
         Transform swatch = UI("ColorItem", strip, 0, 0, typeof(Image), typeof(ColorItem));
         UI("Text", swatch, 0, 0, TX);
-        UI("frame", swatch, 0, 0, RI);
+        UI("frame", swatch, 0, 0, RI).gameObject.SetActive(false);
         UI("Finish", swatch, 0, 0, RI);
         Transform props = UI("PropParent", strip, -72, -72);
         UI("Text", UI("FillingColorBut", props, -144, 0, RI), 0, 0, TX);

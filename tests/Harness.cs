@@ -28,8 +28,10 @@ public static class Harness
         s_out = new StringWriter();
         Console.SetOut(s_out);
         EngineHost.Reset();
+        PlayerData.Instance.Load();
         ObjectPool.GetInstance().Init();
         UIManage.Instance.ClearUI();
+        PropFunction.pIsUseRangeChange = PropFunction.pIsUseRangeBomb = false;
         SystemCaller.Instance = new SystemCaller();
         Scenes.RegisterAll();
         if (scene > 0) EngineHost.LoadScene(scene);
