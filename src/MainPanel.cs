@@ -101,8 +101,9 @@ public class MainPanel : UIBase
         for (int i = 0; i < iCount; ++i)
         {
             // lstUseImageName stores 2D works as id+1, so 1 is taken off to get back the gallery
-            // id.
-            int iNumber = int.Parse(PlayerData.Instance.lstUseImageName[i]) - 1;
+            // id; 3D works keep their own id.
+            int iNumber = int.Parse(PlayerData.Instance.lstUseImageName[i]);
+            if (iNumber < 5000) iNumber -= 1;
             aryIntUseImageName[i] = iNumber;
         }
         CreateCollectItem(aryIntUseImageName, m_content2.transform);
@@ -193,7 +194,8 @@ public class MainPanel : UIBase
 
         for (int i = 0; i < iCount; ++i)
         {
-            int iNumber = int.Parse(PlayerData.Instance.lstUseImageName[i]) - 1;
+            int iNumber = int.Parse(PlayerData.Instance.lstUseImageName[i]);
+            if (iNumber < 5000) iNumber -= 1;
             aryIntUseImageName[i] = iNumber;
         }
         m_dicCollectObj = new Dictionary<int, GameObject>();
