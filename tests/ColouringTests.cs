@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Harness;
 
 public class ColouringTests
 {
@@ -32,13 +33,6 @@ public class ColouringTests
         PlayerData d = Saved();
         change(d);
         d.Save();
-    }
-
-    static PlayerData Saved()
-    {
-        PlayerData d = new PlayerData();
-        d.Load();
-        return d;
     }
 
     static string[] Rows(int n, Func<int, int, char> cell)
@@ -93,12 +87,6 @@ public class ColouringTests
     }
 
     static void Same(Color want, Color got) { Assert.True(Near(want, got), "expected " + want + ", got " + got); }
-
-    static bool Active(string path) { return Harness.Find(path).activeInHierarchy; }
-
-    static string Text(string path) { return Harness.Get<Text>(path).text; }
-
-    static int Count(string line) { return Harness.Output.Split('\n').Count(l => l.Trim() == line); }
 
     static void Open(int id) { Harness.Run("click " + Gallery + id + "/Image"); }
 
@@ -178,15 +166,15 @@ public class ColouringTests
         }
         Harness.Run("click Canvas/MainPanel/PropParent/Button4");
         Assert.Equal(1, Application.loadedLevel);
-        Assert.Equal(1, Count("FinishLevel 3"));
-        Assert.Equal(0, Count("ad 1"));
+        Assert.Equal(1, Lines("FinishLevel 3"));
+        Assert.Equal(0, Lines("ad 1"));
         Environment.SetEnvironmentVariable("GAME_AD_CONTROL", "0001");
         Harness.Run("call Canvas ChangGame.GameScene3");
         Harness.Run("frames 5");
         Harness.Run("click Canvas/MainPanel/PropParent/Button4");
         Assert.Equal(1, Application.loadedLevel);
-        Assert.Equal(1, Count("ad 1"));
-        Assert.Equal(2, Count("FinishLevel 3"));
+        Assert.Equal(1, Lines("ad 1"));
+        Assert.Equal(2, Lines("FinishLevel 3"));
         Harness.NoErrors();
     }
 
@@ -239,7 +227,7 @@ public class ColouringTests
         Assert.Equal(0, Px(Base + "Select", 8, 10).a);
         Tap(20, 8, 10, 2);
         Same(new Color(0, 0, 1, 0.3f), Px(Base, 8, 10));
-        Assert.Equal(1, Count("vibrate"));
+        Assert.Equal(1, Lines("vibrate"));
         Tap(20, 10, 10, 2);
         Same(Blue, Px(Base, 10, 10));
         Same(Blue, Px(Base + "FillComplete", 10, 10));
@@ -261,7 +249,7 @@ public class ColouringTests
         Assert.Contains("10", Saved().lstFinishName);
         Harness.Run("frames 40");
         Assert.Equal(1, parent.localScale.x, 3);
-        Assert.Equal(1, Count("vibrate"));
+        Assert.Equal(1, Lines("vibrate"));
         Harness.NoErrors();
     }
 
@@ -392,7 +380,7 @@ public class ColouringTests
         Tap(10, 1, 0);
         Harness.Run("click Canvas/ColorPanel/ReturnBtn");
         Harness.Run("frames 5");
-        Assert.Equal(1, Count("ad 2"));
+        Assert.Equal(1, Lines("ad 2"));
         Assert.True(Active("Canvas/MainPanel"));
         Assert.False(Active("Canvas/ColorPanel"));
         foreach (string thumbnail in new[] { Gallery + "10/Image", Works + "ImageBG/Image" })

@@ -8,13 +8,13 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Harness;
 
 public class GamesTests
 {
@@ -29,12 +29,6 @@ public class GamesTests
         probe.Stop();
         Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + s_ProxyPort);
     }
-
-    static int Count(string text) { return Regex.Matches(Harness.Output, "^" + Regex.Escape(text) + "\r?$", RegexOptions.Multiline).Count; }
-
-    static string Text(string path) { return Harness.Get<Text>(path).text; }
-
-    static bool Active(string path) { return Harness.Find(path).activeInHierarchy; }
 
     // A new run of the program on the same persistent folder (saved best scores stay, nothing else).
     static void Restart(int scene)
@@ -54,7 +48,7 @@ public class GamesTests
             Harness.Run("load 1");
             Harness.Run("click Canvas/GameButton" + n);
             Assert.Equal(n + 1, Application.loadedLevel);
-            Assert.Equal(1, Count("StartLevel " + n));
+            Assert.Equal(1, Lines("StartLevel " + n));
         }
         Harness.Run("load 1");
         GameObject menu = Harness.Find("Canvas");
@@ -160,9 +154,9 @@ public class GamesTests
         Harness.Run("click UICanvas/PauseButton");
         Harness.Run("click UICanvas/PausePanel/MainButton");
         Assert.Equal(1, Application.loadedLevel);
-        Assert.Equal(3, Count("ad 2"));
-        Assert.Equal(1, Count("ad 1"));
-        Assert.Equal(1, Count("FinishLevel 4"));
+        Assert.Equal(3, Lines("ad 2"));
+        Assert.Equal(1, Lines("ad 1"));
+        Assert.Equal(1, Lines("FinishLevel 4"));
         Harness.NoErrors();
     }
 
@@ -288,8 +282,8 @@ public class GamesTests
         Assert.Equal("1", Text("Canvas/Main Camera/UIPanel/myMaxScore"));
         Harness.Run("click Canvas/Main Camera/UIPanel/BackButton");
         Assert.Equal(1, Application.loadedLevel);
-        Assert.Equal(1, Count("FinishLevel 2"));
-        Assert.Equal(0, Count("ad 1") + Count("ad 2"));
+        Assert.Equal(1, Lines("FinishLevel 2"));
+        Assert.Equal(0, Lines("ad 1") + Lines("ad 2"));
         Harness.NoErrors();
     }
 
@@ -407,9 +401,9 @@ public class GamesTests
 
         Assert.Equal("GET http://updates.example/pixelart_v2.1.2.apk HTTP/1.1", request);
         Assert.Equal(body, File.ReadAllBytes(Path.Combine(Application.streamingAssetsPath, "zzzzz")));
-        Assert.Equal(1, Count("文件大小  ：  " + body.Length));
-        Assert.Equal(1, Count("100%"));
-        Assert.Equal(1, Count("下载完成"));
+        Assert.Equal(1, Lines("文件大小  ：  " + body.Length));
+        Assert.Equal(1, Lines("100%"));
+        Assert.Equal(1, Lines("下载完成"));
         Harness.NoErrors();
     }
 

@@ -1,6 +1,7 @@
 // Starts the program as the host joins it, in fresh temporary folders, for one test at a time.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -43,6 +44,21 @@ public static class Harness
     public static GameObject Find(string path) { return Program.Find(path); }
 
     public static T Get<T>(string path) where T : Component { return Find(path).GetComponent<T>(); }
+
+    public static string Text(string path) { return Get<UnityEngine.UI.Text>(path).text; }
+
+    public static bool Active(string path) { return Find(path).activeInHierarchy; }
+
+    // How many printed lines are exactly this one.
+    public static int Lines(string line) { return Output.Split('\n').Count(l => l.Trim() == line); }
+
+    // The save as written to its file.
+    public static PlayerData Saved()
+    {
+        PlayerData data = new PlayerData();
+        data.Load();
+        return data;
+    }
 
     // Everything printed since the start.
     public static string Output { get { return s_out.ToString(); } }

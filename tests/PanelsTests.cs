@@ -6,6 +6,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Harness;
 
 public class PanelsTests
 {
@@ -24,18 +25,9 @@ public class PanelsTests
 
     static string Run(string command) { return Harness.Run(command); }
     static bool On(string path) { return Harness.Find(path).activeSelf; }
-    static int Lines(string line) { return Harness.Output.Split('\n').Count(l => l.Trim() == line); }
     static Texture2D Tex(string path) { return (Texture2D)Harness.Get<RawImage>(path).texture; }
     static Texture2D Base { get { return Tex("Canvas/CreateParent/PixelImage"); } }
     static float PageX { get { return Harness.Find("Canvas/MainPanel/PageParent").transform.localPosition.x; } }
-
-    // The save as written to its file.
-    static PlayerData Saved()
-    {
-        PlayerData data = new PlayerData();
-        data.Load();
-        return data;
-    }
 
     // 10x10 art for each picture id: left half red, right half blue; the numbered start has the red cells
     // (0,0), (0,1), (1,1) and the blue cells (8,9), (9,9) grey; no number overlay.
