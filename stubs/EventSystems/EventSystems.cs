@@ -13,7 +13,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData
     {
-        public Vector2 position;
         public Vector2 delta;
 
         public PointerEventData(EventSystem eventSystem)

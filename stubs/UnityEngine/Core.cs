@@ -9,8 +9,6 @@ namespace UnityEngine
     public enum Space { World, Self }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 
     public class Object
     {
@@ -23,21 +21,14 @@ namespace UnityEngine
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !(o is null) && !o.m_Destroyed;
         public override bool Equals(object o) => o is Object ob ? this == ob : o == null && m_Destroyed;
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().FullName + ")";
-        public int GetInstanceID() => GetHashCode();
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, false, false, default, default);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, false, false, default, default);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Instantiate(original, parent, worldPositionStays, false, default, default);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Instantiate(original, null, true, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, true, true, position, rotation);
         public static void Destroy(Object obj, float t = 0) { if (!(obj is null)) Engine.s_Destroys.Add((obj, Time.time + t)); }
         public static void DestroyObject(Object obj, float t = 0) => Destroy(obj, t);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-        public static void DontDestroyOnLoad(Object obj) { var go = obj as GameObject ?? (obj as Component)?.gameObject; if (go != null) go.transform.root.gameObject.m_KeepOnLoad = true; }
         internal virtual Object CloneAsset() => (Object)MemberwiseClone();
     }
 
@@ -45,7 +36,7 @@ namespace UnityEngine
     {
         [NonSerialized] internal List<Component> m_Components = new List<Component>();
         [NonSerialized] internal Transform m_Transform;
-        [NonSerialized] internal bool m_ActiveSelf = true, m_Asset, m_KeepOnLoad;
+        [NonSerialized] internal bool m_ActiveSelf = true, m_Asset;
         public string tag = "Untagged";
         public int layer;
 
@@ -64,7 +55,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value) return;
@@ -81,10 +71,7 @@ namespace UnityEngine
             return c;
         }
         public T GetComponent<T>() { foreach (var c in m_Components) if (c is T t) return t; return default; }
-        public Component GetComponent(Type type) { foreach (var c in m_Components) if (type.IsInstanceOfType(c)) return c; return null; }
-        public Component GetComponent(string type) { foreach (var c in m_Components) if (c.GetType().Name == type) return c; return null; }
         public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in m_Components) if (c is T t) l.Add(t); return l.ToArray(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { var a = GetComponentsInChildren<T>(includeInactive); return a.Length > 0 ? a[0] : default; }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { var l = new List<T>(); Engine.Collect(this, l, includeInactive); return l.ToArray(); }
         public T GetComponentInParent<T>() { for (var t = m_Transform; t != null; t = t.m_Parent) { var c = t.gameObject.GetComponent<T>(); if (c != null && t.gameObject.activeInHierarchy) return c; } return default; }
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -92,7 +79,6 @@ namespace UnityEngine
             if (!activeInHierarchy) return;
             foreach (var c in m_Components.ToArray()) if (c is MonoBehaviour b && !b.m_Destroyed) Engine.Call(b, methodName, value, true);
         }
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public static GameObject Find(string name)
         {
@@ -107,8 +93,6 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindGameObjectWithTag(string tag) { foreach (var go in Engine.s_Objects) if (!go.m_Destroyed && go.tag == tag && go.activeInHierarchy) return go; return null; }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.s_Objects.FindAll(go => !go.m_Destroyed && go.tag == tag && go.activeInHierarchy).ToArray();
     }
 
     public class Component : Object
@@ -118,15 +102,9 @@ namespace UnityEngine
         public Transform transform => m_GameObject.m_Transform;
         public override string name { get => m_GameObject.name; set => m_GameObject.name = value; }
         public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
-        public bool CompareTag(string t) => m_GameObject.tag == t;
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-        public Component GetComponent(string type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -137,7 +115,6 @@ namespace UnityEngine
             get => m_Enabled;
             set { if (m_Enabled == value) return; m_Enabled = value; if (this is MonoBehaviour b) { if (value) Engine.Activate(b); else Engine.Deactivate(b, false); } }
         }
-        public bool isActiveAndEnabled => m_Enabled && m_GameObject.activeInHierarchy;
     }
 
     public class YieldInstruction { }
@@ -152,7 +129,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         [NonSerialized] internal bool m_Awoken, m_Started, m_On, m_Pending;
-        public static void print(object message) => Debug.Log(message);
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!m_GameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!"); return null; }
@@ -162,16 +138,7 @@ namespace UnityEngine
             Engine.Advance(c);
             return c;
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.Call(this, methodName, null, false));
-        public void StopCoroutine(Coroutine c) { if (c != null) c.m_Done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in Engine.s_Coroutines) if (c.m_Owner == (object)this && c.m_Routine == routine) c.m_Done = true; }
-        public void StopAllCoroutines() { foreach (var c in Engine.s_Coroutines) if (c.m_Owner == (object)this) c.m_Done = true; }
         public void Invoke(string methodName, float time) => Engine.s_Invokes.Add(new Engine.Invocation { m_Target = this, m_Method = methodName, m_Time = Time.s_Time + time, m_Repeat = -1 });
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.s_Invokes.Add(new Engine.Invocation { m_Target = this, m_Method = methodName, m_Time = Time.s_Time + time, m_Repeat = repeatRate });
-        public void CancelInvoke() => Engine.s_Invokes.RemoveAll(i => i.m_Target == (object)this);
-        public void CancelInvoke(string methodName) => Engine.s_Invokes.RemoveAll(i => i.m_Target == (object)this && i.m_Method == methodName);
-        public bool IsInvoking(string methodName) => Engine.s_Invokes.Exists(i => i.m_Target == (object)this && i.m_Method == methodName);
-        public bool IsInvoking() => Engine.s_Invokes.Exists(i => i.m_Target == (object)this);
     }
 
     public class Transform : Component, IEnumerable
@@ -184,7 +151,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
         public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
         public Vector3 position
         {
             get => m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition);
@@ -197,20 +163,14 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
-        public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p) { var w = m_LocalRotation * Vector3.Scale(m_LocalScale, p) + m_LocalPosition; return m_Parent == null ? w : m_Parent.TransformPoint(w); }
         public Vector3 InverseTransformPoint(Vector3 p) { var l = m_Parent == null ? p : m_Parent.InverseTransformPoint(p); return Div(Quaternion.Inverse(m_LocalRotation) * (l - m_LocalPosition), m_LocalScale); }
-        public Vector3 TransformVector(Vector3 v) { var w = m_LocalRotation * Vector3.Scale(m_LocalScale, v); return m_Parent == null ? w : m_Parent.TransformVector(w); }
         public Vector3 InverseTransformVector(Vector3 v) { var l = m_Parent == null ? v : m_Parent.InverseTransformVector(v); return Div(Quaternion.Inverse(m_LocalRotation) * l, m_LocalScale); }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         static Vector3 Div(Vector3 a, Vector3 s) => new Vector3(s.x == 0 ? 0 : a.x / s.x, s.y == 0 ? 0 : a.y / s.y, s.z == 0 ? 0 : a.z / s.z);
 
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
-        public Transform root => m_Parent == null ? this : m_Parent.root;
         public int childCount => m_Children.Count;
         public Transform GetChild(int index) => m_Children[index];
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
@@ -240,40 +200,22 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) => Find(path);
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_Parent) if (t == (object)p) return true; return false; }
-        public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
         public void SetSiblingIndex(int i) { if (m_Parent == null) return; var l = m_Parent.m_Children; l.Remove(this); l.Insert(Math.Clamp(i, 0, l.Count), this); }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void Translate(Vector3 v, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? TransformDirection(v) : v;
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
         public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
         {
             var q = Quaternion.Euler(euler);
             if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q; else rotation = q * rotation;
         }
         public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q; else rotation = q * rotation;
-        }
-        public void LookAt(Vector3 target)
-        {
-            var f = (target - position).normalized;
-            float yaw = MathF.Atan2(f.x, f.z) * Mathf.Rad2Deg, pitch = -MathF.Asin(Math.Clamp(f.y, -1f, 1f)) * Mathf.Rad2Deg;
-            rotation = Quaternion.Euler(pitch, yaw, 0);
-        }
-        public void LookAt(Transform target) => LookAt(target.position);
     }
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta, pivot = new Vector2(0.5f, 0.5f), anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta;
         public Vector2 anchoredPosition { get => m_LocalPosition; set => m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
         public Vector3 anchoredPosition3D { get => m_LocalPosition; set => m_LocalPosition = value; }
-        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
     }
 
     public static class Time
@@ -283,21 +225,14 @@ namespace UnityEngine
         public static float timeScale = 1;
         public static float fixedDeltaTime = 0.02f;
         public static float deltaTime => (s_InFixed ? fixedDeltaTime : 1f / 60f) * timeScale;
-        public static float unscaledDeltaTime => 1f / 60f;
         public static float time => (float)s_Time;
-        public static float fixedTime => (float)s_FixedTime;
-        public static float realtimeSinceStartup => (float)s_Time;
-        public static int frameCount => Engine.s_Frame;
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine(message);
         public static void LogError(object message) => Console.WriteLine(message);
         public static void LogException(Exception e) { EngineHost.Exceptions.Add(e); Console.WriteLine(e); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float t = 0) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c = default, float t = 0) { }
     }
 
     public static class EngineHost
@@ -313,8 +248,6 @@ namespace UnityEngine
         public static void RegisterPrefab(string resourcesPath, Func<GameObject> build) { Engine.s_PrefabBuilders[resourcesPath] = build; Engine.s_Prefabs.Remove(resourcesPath); }
         public static void LoadScene(int index) => Engine.LoadScene(Engine.s_Scenes.Find(s => s.index == index));
         public static void LoadScene(string name) => Engine.LoadScene(Engine.s_Scenes.Find(s => s.name == name));
-        /// <summary>Sets the name of a layer for LayerMask.NameToLayer / GetMask (a fixed table holds the built-in names and "Ground"=8, "Chocolate"=9).</summary>
-        public static void SetLayerName(int layer, string name) => LayerMask.s_Names[layer] = name;
         public static void TouchDown(int fingerId, Vector2 screenPos) => Input.s_Events.Add((fingerId, 0, screenPos, KeyCode.None));
         public static void TouchMove(int fingerId, Vector2 screenPos) => Input.s_Events.Add((fingerId, 1, screenPos, KeyCode.None));
         public static void TouchUp(int fingerId) => Input.s_Events.Add((fingerId, 2, default, KeyCode.None));
@@ -544,7 +477,7 @@ namespace UnityEngine
         internal static void LoadScene((int index, string name, Action build) scene)
         {
             if (scene.build == null) { Debug.LogError("Scene couldn't be loaded because it has not been added to the build settings"); return; }
-            foreach (var go in s_Objects.ToArray()) if (go.m_Transform.m_Parent == null && !go.m_KeepOnLoad) DestroyNow(go);
+            foreach (var go in s_Objects.ToArray()) if (go.m_Transform.m_Parent == null) DestroyNow(go);
             s_Destroys.RemoveAll(d => d.obj.m_Destroyed);
             s_Loaded = (scene.index, scene.name);
             s_Defer++;

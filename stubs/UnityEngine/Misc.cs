@@ -29,28 +29,20 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { WindowsPlayer = 2, Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
-
     public static class Application
     {
         public static int targetFrameRate = -1;
         public static string persistentDataPath => Settings.s_Persistent;
         public static string streamingAssetsPath => Settings.s_Streaming;
-        public static string dataPath => Path.GetDirectoryName(Settings.s_Resources);
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isPlaying => true;
         public static int loadedLevel => Engine.s_Loaded.index;
-        public static string loadedLevelName => Engine.s_Loaded.name;
         public static void LoadLevel(int index) => Engine.LoadLevel(Engine.s_Scenes.Find(s => s.index == index));
         public static void LoadLevel(string name) => Engine.LoadLevel(Engine.s_Scenes.Find(s => s.name == name));
-        public static void Quit() => Console.WriteLine("quit");
     }
 
     public static class Screen
     {
         public static int width => 720;
         public static int height => 1280;
-        public static float dpi => 320;
     }
 
     public static class Handheld
@@ -65,7 +57,6 @@ namespace UnityEngine
         public static void InitState(int seed) => s_Rng = new System.Random(seed);
         public static int Range(int min, int max) => min >= max ? min : s_Rng.Next(min, max);
         public static float Range(float min, float max) => min + (max - min) * (float)(s_Rng.Next(0, 1 << 24) / (double)((1 << 24) - 1));
-        public static float value => Range(0f, 1f);
     }
 
     public enum KeyCode
@@ -88,25 +79,24 @@ namespace UnityEngine
     {
         internal static List<(int finger, int kind, Vector2 pos, KeyCode key)> s_Events = new List<(int, int, Vector2, KeyCode)>();
         static List<Touch> s_Touches = new List<Touch>();
-        static HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
+        static HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>();
         static Vector2 s_Mouse;
-        public static bool multiTouchEnabled = true;
 
-        internal static void Reset() { s_Events.Clear(); s_Touches.Clear(); s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_Mouse = default; }
+        internal static void Reset() { s_Events.Clear(); s_Touches.Clear(); s_Held.Clear(); s_Down.Clear(); s_Mouse = default; }
 
         // Applies queued host input: at most one event per finger and per key each frame.
         internal static void NextFrame()
         {
             s_Touches.RemoveAll(t => t.phase == TouchPhase.Ended);
             for (int i = 0; i < s_Touches.Count; i++) { var t = s_Touches[i]; t.phase = TouchPhase.Stationary; t.deltaPosition = default; t.deltaTime = Time.deltaTime; s_Touches[i] = t; }
-            s_Down.Clear(); s_Up.Clear();
+            s_Down.Clear();
             var done = new HashSet<(int, KeyCode)>();
             for (int i = 0; i < s_Events.Count; i++)
             {
                 var e = s_Events[i];
                 if (!done.Add((e.finger, e.key))) continue;
                 s_Events.RemoveAt(i--);
-                if (e.finger < 0) { if (e.kind == 0) { s_Held.Add(e.key); s_Down.Add(e.key); } else { s_Held.Remove(e.key); s_Up.Add(e.key); } continue; }
+                if (e.finger < 0) { if (e.kind == 0) { s_Held.Add(e.key); s_Down.Add(e.key); } else { s_Held.Remove(e.key); } continue; }
                 int n = s_Touches.FindIndex(t => t.fingerId == e.finger);
                 if (e.kind == 0)
                 {
@@ -126,15 +116,12 @@ namespace UnityEngine
 
         public static int touchCount => s_Touches.Count;
         public static Touch GetTouch(int index) => s_Touches[index];
-        public static Touch[] touches => s_Touches.ToArray();
         static Touch? Finger0 { get { int n = s_Touches.FindIndex(t => t.fingerId == 0); return n < 0 ? (Touch?)null : s_Touches[n]; } }
         public static Vector3 mousePosition => s_Mouse;
         public static bool GetMouseButton(int button) => button == 0 && Finger0 is Touch t && t.phase != TouchPhase.Ended;
         public static bool GetMouseButtonDown(int button) => button == 0 && Finger0 is Touch t && t.phase == TouchPhase.Began;
-        public static bool GetMouseButtonUp(int button) => button == 0 && Finger0 is Touch t && t.phase == TouchPhase.Ended;
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
         public static float GetAxis(string axis)
         {
             var d = Finger0 is Touch t ? t.deltaPosition : default;
@@ -165,14 +152,7 @@ namespace UnityEngine
         }
         static void Set(string key, string v) { s_Values[key] = v; Save(); }
         public static void SetInt(string key, int value) => Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
-        public static void SetString(string key, string value) => Set(key, value);
         public static int GetInt(string key, int def = 0) => s_Values.TryGetValue(key, out var v) && int.TryParse(v, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out int r) ? r : def;
-        public static float GetFloat(string key, float def = 0) => s_Values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float r) ? r : def;
-        public static string GetString(string key, string def = "") => s_Values.TryGetValue(key, out var v) ? v : def;
-        public static bool HasKey(string key) => s_Values.ContainsKey(key);
-        public static void DeleteKey(string key) { s_Values.Remove(key); Save(); }
-        public static void DeleteAll() { s_Values.Clear(); Save(); }
     }
 
     public class TextAsset : Object
@@ -180,7 +160,6 @@ namespace UnityEngine
         byte[] m_Bytes;
         public TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text => System.Text.Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF');
-        public byte[] bytes => m_Bytes;
     }
 
     public static class Resources
@@ -221,57 +200,32 @@ namespace UnityEngine
             foreach (var e in exts) { var f = Path.Combine(Settings.s_Resources, path + e); if (File.Exists(f)) return f; }
             return null;
         }
-        public static void UnloadUnusedAssets() { }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingOrder;
         Material[] m_Materials = { new Material((Shader)null) };
         public Material material { get => m_Materials[0]; set => m_Materials[0] = value; }
         public Material sharedMaterial { get => m_Materials[0]; set => m_Materials[0] = value; }
-        public Material[] materials { get => m_Materials; set => m_Materials = value; }
-        public Material[] sharedMaterials { get => m_Materials; set => m_Materials = value; }
     }
     public class MeshRenderer : Renderer { }
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class RuntimeAnimatorController : Object { }
     public class Animator : Behaviour
     {
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public float speed = 1;
-        public void Play(string state, int layer = -1, float normalizedTime = 0) { }
-        public void SetTrigger(string name) { }
         public void SetBool(string name, bool value) { }
-        public void SetInteger(string name, int value) { }
-        public void SetFloat(string name, float value) { }
     }
 
     public class AudioClip : Object { }
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1;
-        public bool loop, mute, playOnAwake = true;
-        [NonSerialized] bool m_Playing;
-        public bool isPlaying => m_Playing && loop;
-        public void Play() { m_Playing = true; if (clip != null) Console.WriteLine("sound: " + clip.name); }
         public void PlayOneShot(AudioClip c, float volumeScale = 1) { if (c != null) Console.WriteLine("sound: " + c.name); }
-        public void Stop() => m_Playing = false;
-        public void Pause() => m_Playing = false;
     }
 
-    public class ParticleSystem : Component
-    {
-        [NonSerialized] bool m_Playing;
-        public bool isPlaying => m_Playing;
-        public void Play() => m_Playing = true;
-        public void Stop() => m_Playing = false;
-    }
+    public class ParticleSystem : Component { }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
         internal static void ResetNames() { s_Names = new string[32]; s_Names[0] = "Default"; s_Names[1] = "TransparentFX"; s_Names[2] = "Ignore Raycast"; s_Names[4] = "Water"; s_Names[5] = "UI"; s_Names[8] = "Ground"; s_Names[9] = "Chocolate"; }
         static LayerMask() { ResetNames(); }
         public static int NameToLayer(string name) => Array.IndexOf(s_Names, name);
-        public static string LayerToName(int layer) => s_Names[layer] ?? "";
         public static int GetMask(params string[] names) { int m = 0; foreach (var n in names) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
     }
 
@@ -19,20 +18,10 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public bool orthographic;
-        public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
-        public int cullingMask = -1;
+        public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
         public RenderTexture targetTexture;
-        public static Camera main
-        {
-            get
-            {
-                foreach (var go in Engine.s_Objects)
-                    if (go.tag == "MainCamera" && !go.m_Destroyed && go.activeInHierarchy && go.GetComponent<Camera>() is Camera c && c.enabled) return c;
-                return null;
-            }
-        }
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public float aspect => pixelWidth / (float)pixelHeight;
@@ -68,9 +57,7 @@ namespace UnityEngine
         public Vector3 point, normal;
         public float distance;
         public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => null;
     }
-    public class Rigidbody : Component { }
 
     public class Collider : Component
     {
@@ -118,8 +105,6 @@ namespace UnityEngine
             hit = all.Length > 0 ? all[0] : default;
             return all.Length > 0;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
 
         // All hits, nearest first.
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -175,7 +160,6 @@ namespace UnityEngine
             }
             return r.ToArray();
         }
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents) => OverlapBox(center, halfExtents, Quaternion.identity);
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
         {
@@ -218,11 +202,10 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float gravityScale = 1, mass = 1, angularVelocity;
+        public float gravityScale = 1, mass = 1;
         public RigidbodyType2D bodyType;
-        public bool simulated = true, freezeRotation;
+        public bool simulated = true;
         [NonSerialized] internal Vector2 m_Force;
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) { if (mode == ForceMode2D.Impulse) velocity += force / mass; else m_Force += force; }
     }

@@ -5,15 +5,12 @@ using System.IO;
 namespace UnityEngine
 {
     public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture : Object
     {
         internal int m_Width, m_Height;
         internal Color[] m_Pixels;
         public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode;
         public int width => m_Width;
         public int height => m_Height;
         internal void Allocate(int w, int h, Color fill)
@@ -27,24 +24,11 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { Allocate(width, height, default); }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         public Color GetPixel(int x, int y) => m_Pixels[Math.Clamp(y, 0, m_Height - 1) * m_Width + Math.Clamp(x, 0, m_Width - 1)];
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = c; }
         public Color[] GetPixels() => (Color[])m_Pixels.Clone();
-        public Color[] GetPixels(int x, int y, int w, int h)
-        {
-            var r = new Color[w * h];
-            for (int j = 0; j < h; j++) Array.Copy(m_Pixels, (y + j) * m_Width + x, r, j * w, w);
-            return r;
-        }
         public void SetPixels(Color[] colors) => Array.Copy(colors, m_Pixels, m_Pixels.Length);
-        public void SetPixels(int x, int y, int w, int h, Color[] colors)
-        {
-            for (int j = 0; j < h; j++) Array.Copy(colors, j * w, m_Pixels, (y + j) * m_Width + x, w);
-        }
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
-        public bool Resize(int width, int height) { Allocate(width, height, default); return true; }
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) => Resize(width, height);
 
         public bool LoadImage(byte[] data)
         {
@@ -105,10 +89,6 @@ namespace UnityEngine
         public static RenderTexture active;
         public int depth;
         public RenderTexture(int width, int height, int depth) { Allocate(width, height, default); this.depth = depth; }
-        public bool Create() => true;
-        public void Release() { }
-        public static RenderTexture GetTemporary(int width, int height, int depth = 0) => new RenderTexture(width, height, depth);
-        public static void ReleaseTemporary(RenderTexture rt) { }
         internal void Clear(Color c) => Array.Fill(m_Pixels, c);
     }
 
@@ -120,10 +100,7 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, pivot = pivot };
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
+    public class Shader : Object { }
 
     public class Material : Object
     {
@@ -133,10 +110,7 @@ namespace UnityEngine
         [NonSerialized] System.Collections.Generic.Dictionary<string, object> m_Props = new System.Collections.Generic.Dictionary<string, object>();
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name; m_Props = new System.Collections.Generic.Dictionary<string, object>(source.m_Props); }
-        public void SetTexture(string name, Texture t) { if (name == "_MainTex") mainTexture = t; else m_Props[name] = t; }
-        public Texture GetTexture(string name) => name == "_MainTex" ? mainTexture : m_Props.TryGetValue(name, out var v) ? v as Texture : null;
         public void SetColor(string name, Color c) { if (name == "_Color") color = c; else m_Props[name] = c; }
-        public Color GetColor(string name) => name == "_Color" ? color : m_Props.TryGetValue(name, out var v) && v is Color c ? c : default;
         public void SetFloat(string name, float f) => m_Props[name] = f;
         internal override Object CloneAsset() => new Material(this);
     }
