@@ -42,10 +42,7 @@ public static class ColouringScenes
     // A flat box collider (centre and size in the object's units) and its tag.
     static GameObject Box(GameObject go, string tag, float cx, float cy, float w, float h)
     {
-        BoxCollider box = go.AddComponent<BoxCollider>();
-        box.center = new Vector3(cx, cy, 0);
-        box.size = new Vector3(w, h, 0);
-        return Tag(go, tag);
+        return Tag(Scenes.Box3(go, cx, cy, 0, w, h, 0), tag);
     }
 
     static Transform UI(string name, Transform parent, float x, float y, params Type[] comps)

@@ -23,7 +23,7 @@ public static class GameScenes
         EngineHost.RegisterScene(5, "FreeFall", BuildFreeFall);
         for (int i = 2; i <= 4; i++)
         {
-            EngineHost.RegisterPrefab("Prefabs/Jump/block" + i, () => Box3(Scenes.Obj("block", null, typeof(MeshRenderer)), 0, 0, 0, 1.2f, 0.5f, 1.2f));
+            EngineHost.RegisterPrefab("Prefabs/Jump/block" + i, () => Scenes.Box3(Scenes.Obj("block", null, typeof(MeshRenderer)), 0, 0, 0, 1.2f, 0.5f, 1.2f));
         }
         for (int i = 1; i <= 4; i++)
         {
@@ -77,14 +77,6 @@ public static class GameScenes
         box.offset = new Vector2(cx, cy);
         box.size = new Vector2(w, h);
         go.tag = tag;
-        return go;
-    }
-
-    static GameObject Box3(GameObject go, float cx, float cy, float cz, float w, float h, float d)
-    {
-        BoxCollider box = go.AddComponent<BoxCollider>();
-        box.center = new Vector3(cx, cy, cz);
-        box.size = new Vector3(w, h, d);
         return go;
     }
 
@@ -247,6 +239,6 @@ public static class GameScenes
         go.transform.localRotation = yaw;
         go.transform.localPosition = yaw * new Vector3(0, y, 4);
         go.layer = LayerMask.NameToLayer(layer);
-        Box3(go, 0, 0, 0, 1.1f, h, 2);
+        Scenes.Box3(go, 0, 0, 0, 1.1f, h, 2);
     }
 }

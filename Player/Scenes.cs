@@ -34,4 +34,13 @@ public static class Scenes
         }
         return go;
     }
+
+    // A box collider with its centre and size in the object's units.
+    public static GameObject Box3(GameObject go, float cx, float cy, float cz, float w, float h, float d)
+    {
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.center = new Vector3(cx, cy, cz);
+        box.size = new Vector3(w, h, d);
+        return go;
+    }
 }
