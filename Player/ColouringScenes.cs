@@ -1,11 +1,12 @@
 // The colouring app's scenes ("EmptyScene" 4, "MainScene2" 6) and prefabs, built from only the objects,
 // names, paths, tags, components, cameras and colliders its scripts look up.
-// Layout: the orthographic UICamera (size 640) shows the 720x1280 screen one canvas unit to a pixel, canvas
-// (0,0) at the screen centre (360,640). The picture (Canvas/CreateParent, 720x720) fills screen x 0..720,
-// y 280..1000: at zoom 1, cell (x,y) of an N-cell-wide picture (row 0 at the bottom) is at screen point
-// ((x+0.5)*720/N, 280+(y+0.5)*720/N). Swatches: two rows at screen y 210 and 66 (one row at 66 for five
-// colours or fewer), the k-th of a row at x 72+144k; the strip's collider (tag "ColorDrag") spans screen
-// y -6..282. Swatch n (from 1) is child n+1 of Canvas/ColorPanel/DragView/Viewport/Content.
+// Layout: the orthographic UICamera (size 3.2) shows the 720x1280 screen; the Canvas, scaled 0.005 as a
+// camera-space canvas is, keeps one canvas unit to a pixel, canvas (0,0) at the screen centre (360,640).
+// The picture (Canvas/CreateParent, 720x720) fills screen x 0..720, y 280..1000: at zoom 1, cell (x,y) of
+// an N-cell-wide picture (row 0 at the bottom) is at screen point ((x+0.5)*720/N, 280+(y+0.5)*720/N).
+// Swatches: two rows at screen y 210 and 66 (one row at 66 for five colours or fewer), the k-th of a row at
+// x 72+144k; the strip's collider (tag "ColorDrag") spans screen y -6..282. Swatch n (from 1) is child n+1
+// of Canvas/ColorPanel/DragView/Viewport/Content.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -72,9 +73,10 @@ public static class ColouringScenes
         cam.transform.position = new Vector3(0, 0, -100);
         Camera camera = cam.GetComponent<Camera>();
         camera.orthographic = true;
-        camera.orthographicSize = 640;
+        camera.orthographicSize = 3.2f;
         Transform canvas = UI("Canvas", cam.transform, 0, 0);
         canvas.localPosition = new Vector3(0, 0, 100);
+        canvas.localScale = new Vector3(0.005f, 0.005f, 0.005f);
         UI("BG", canvas, 0, 0, RI);
         UI("CreateParent", canvas, 0, 0);
         UI("ColorPanelBG", canvas, 0, 0, RI);

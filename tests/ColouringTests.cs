@@ -287,9 +287,11 @@ public class ColouringTests
         Harness.Run("up 0");
         Harness.Run("frames 1");
         Assert.False(Active("Canvas/ColorPanel/ZoomImage"));
-        // A long drag left pans the picture left until its right edge reaches the screen's (360 at zoom 2).
+        // A drag left pans the picture with the finger, until its right edge reaches the screen's (360 at zoom 2).
         Harness.Run("down 0 360 640");
-        Harness.Run("move 0 -99640 640 10");
+        Harness.Run("move 0 60 640 30");
+        Assert.InRange(parent.localPosition.x, -300, -240);
+        Harness.Run("move 0 -240 640 30");
         Harness.Run("up 0");
         Assert.Equal(-360, parent.localPosition.x, 1);
         Assert.Equal(0, parent.localPosition.y, 1);

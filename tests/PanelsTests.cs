@@ -136,9 +136,11 @@ public class PanelsTests
         Run("key P 10");
         Assert.Equal(1.5f, framed.localScale.x, 2);
         Run("down 0 360 640");
-        Run("move 0 560 640 10");
+        Run("move 0 510 640 30");
+        Assert.InRange(framed.localPosition.x, 75, 110);
+        Run("move 0 810 640 30");
         Run("up 0");
-        Assert.InRange(framed.localPosition.x, 0.01f, 265f * 0.5f);
+        Assert.Equal(265f * 0.5f, framed.localPosition.x, 1);
 
         Run("click Canvas/StrainerPanel/ShareBtn");
         Assert.Equal(1, Lines("分享"));
