@@ -259,11 +259,13 @@ public class ColorPanel : UIBase {
             // destroys the swatches.
             m_bIsClear = true;
             PixelManage.Instance.Recycle();
-            // A part opened from the multi-part panel returns to it; its Show refreshes that part.
+            // A part opened from the multi-part panel returns to it; its Show refreshes that part,
+            // and the gallery behind it is brought up to date.
             if(m_backUI == BackUI.BigTexture)
             {
                 Hide();
                 PixelManage.Instance.ActiveInputControl(false);
+                ((MainPanel)UIManage.Instance.GetPanel("MainPanel")).Refresh();
                 ((MainPanel)UIManage.Instance.GetPanel("MainPanel")).Show();
                 ((BigTexturePanel)UIManage.Instance.GetPanel("BigTexturePanel")).Show();
                 return;

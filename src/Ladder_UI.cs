@@ -118,8 +118,8 @@ public class Ladder_UI : MonoBehaviour
         GameObject scoreText=GameObject.Find("Canvas/Main Camera/TextPanel/Score");
         scoreText.transform.localScale = Vector3.zero;
         pauseBtn.transform.localScale = Vector3.zero;
-        // The main screen shows the best score copied from the retry panel text.
-        m_maxScoreText.text = maxScoreText.text;
+        // The main screen shows the saved best score.
+        m_maxScoreText.text = GameManager.instance.max_Score.ToString();
         GameObject myMaxScoreText= m_maxScoreText.gameObject;
         myMaxScoreText.SetActive(true);
         SoundManager.GetInstance().PlaySound("Ladder/Button");

@@ -280,6 +280,12 @@ public class GamesTests
         Restart(3);
         Harness.Run("frames 3");
         Assert.Equal("1", Text("Canvas/Main Camera/UIPanel/myMaxScore"));
+        // Back to the main screen before any fail in this run: still the saved best.
+        Harness.Run("click Canvas/Main Camera/UIPanel/StartButton");
+        Harness.Run("frames 65");
+        Harness.Run("click Canvas/Main Camera/UIPanel/PauseButton");
+        Harness.Run("click Canvas/Main Camera/PausePanel/MainButton");
+        Assert.Equal("1", Text("Canvas/Main Camera/UIPanel/myMaxScore"));
         Harness.Run("click Canvas/Main Camera/UIPanel/BackButton");
         Assert.Equal(1, Application.loadedLevel);
         Assert.Equal(1, Lines("FinishLevel 2"));

@@ -2,6 +2,7 @@
 // seven mends of issue 6, driven through the host program's commands as a player would.
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -280,13 +281,17 @@ public class PanelsTests
     [Fact]
     public void J16_MultiPartPictureOpensPartsShowsTheirProgressAndFinishes()
     {
-        Harness.Start(1);
+        Harness.Start(6);
         Art(600, 610);
         Plain("2D/TexturesBig/10021", 6);
         Plain("2D/TexturesBig/10022", 5);
-        Run("call Canvas ChangGame.GameScene3");
+        // The gallery lists the multi-part picture (its list names none of the shipped ones).
+        typeof(MainPanel).GetField("m_iAryItem2D", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(Harness.Get<MainPanel>("Canvas/MainPanel"), new[] { 10020 });
         Run("frames 5");
-        OpenMultiPart(new List<int>());
+        Assert.Equal(5, Tex(Gallery + "10020/Image").width);
+        Run("click " + Gallery + "10020/Image");
+        Run("frames 1");
         Vector3 left = Harness.Find(Big + "600").transform.localPosition, right = Harness.Find(Big + "610").transform.localPosition;
         Assert.True(left.x < right.x && left.y == right.y);
         Assert.False(On(Big + "600/ImageFinish"));
@@ -309,6 +314,11 @@ public class PanelsTests
         Run("click Canvas/ColorPanel/ReturnBtn");
         Assert.True(On(Big + "610/ImageFinish"));
         Assert.Equal(6, Tex("Canvas/BigTexturePanel/ImageBGParent/10020").width);
+        Run("click Canvas/BigTexturePanel/BackBtn");
+        Assert.True(On(Gallery + "10020/ImageFinish"));
+        Assert.Equal(6, Tex(Gallery + "10020/Image").width);
+        Transform works = Harness.Find("Canvas/MainPanel/PageParent/View2/Viewport/Content").transform;
+        Assert.Equal(2, Enumerable.Range(0, works.childCount).Count(i => works.GetChild(i).name == "ImageBG"));
         Harness.NoErrors();
     }
 
