@@ -263,8 +263,8 @@ public class InputControl : MonoBehaviour , InFingerEvent
                             {
                                 PixelModelItem pixelModelItem = hit.transform.GetComponent<PixelModelItem>();
 
-                                // Skips the item just coloured, so holding still over one block
-                                // does not repaint it every frame.
+                                // Skips the item just coloured in this press, so holding still
+                                // over one block does not repaint it every frame.
                                 if (m_curSelectPixelModelItem != pixelModelItem)
                                 {
                                     // The effect plays only when the block's colour already equals
@@ -407,6 +407,7 @@ public class InputControl : MonoBehaviour , InFingerEvent
     {
         m_bIsClickDown = true;
         m_bIsLastClickDown = true;
+        m_curSelectPixelModelItem = null;
 
         // Reads touch 0 directly, so this handler assumes an actual touch and not mouse input.
         m_curMousePosition = Input.GetTouch(0).position;

@@ -322,7 +322,7 @@ public class PanelsTests
         Harness.NoErrors();
     }
 
-    // J17 and issue 6 mend 4 (3D): the finish button offers Yes, which opens the share panel.
+    // J17, issue 6 mend 4 (3D: the finish button offers Yes, which opens the share panel) and issue 15 find 2.
     [Fact]
     public void J17_ModelColoursRotatesZoomsFloodsSavesAndShares()
     {
@@ -330,6 +330,9 @@ public class PanelsTests
         ((MainPanel)UIManage.Instance.GetPanel("MainPanel")).Hide();
         PixelManage.Instance.Create3D(5010, true);
         Run("frames 1");
+        Assert.True(On("5010/2/Num"));
+        // A tap in the preselected red leaves the blue cube as it is; the next press in blue paints it.
+        TapCube("2");
         Assert.True(On("5010/2/Num"));
         Run("click " + Swatch + "3");
         TapCube("2");
