@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using SystemInterface;
 
@@ -31,7 +32,7 @@ public class BigTexItemData
             string[] nameArray = pos.Split('|');
             for (int i = 0; i < nameArray.Length; i++)
             {
-                m_lstPosValue.Add(float.Parse(nameArray[i]));
+                m_lstPosValue.Add(float.Parse(nameArray[i], CultureInfo.InvariantCulture));
             }
         }
         return new Vector3(m_lstPosValue[0], m_lstPosValue[1], m_lstPosValue[2]);
@@ -43,6 +44,6 @@ public class BigTexItemData
     /// </summary>
     public void SetPos(Vector3 _pos)
     {
-        pos = _pos.x + "|" + _pos.y + "|" + _pos.z;
+        pos = string.Format(CultureInfo.InvariantCulture, "{0}|{1}|{2}", _pos.x, _pos.y, _pos.z);
     }
 }

@@ -60,7 +60,7 @@ public class JsonLoad
             Model3DData data = new Model3DData();
 
             // orthographicSize is optional, so entries without it keep the default value.
-            if (jsonVo[0][i]["orthographicSize"] != null)
+            if (jsonVo[0][i].ContainsKey("orthographicSize"))
             {
                 data.orthographicSize = jsonVo[0][i]["orthographicSize"].ToString();
             }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class Model3DDataItem {
 	public string name;
@@ -22,7 +23,7 @@ public class Model3DDataItem {
 			m_lstColorValue = new List<float>();
 			string[] strArr = strColor.Split('|');
 			for(int i=0;i<strArr.Length;i++){
-				m_lstColorValue.Add(float.Parse(strArr[i]));
+				m_lstColorValue.Add(float.Parse(strArr[i], CultureInfo.InvariantCulture));
 			}
 		}
 		// The fourth parsed value is not used, so the returned alpha is always 1.
@@ -30,11 +31,11 @@ public class Model3DDataItem {
 	}
 
 	public void SetColor(Color _color){
-		strColor = _color.r + "|" + _color.g + "|" + _color.b + "|" + _color.a;
+		strColor = string.Format(CultureInfo.InvariantCulture, "{0}|{1}|{2}|{3}", _color.r, _color.g, _color.b, _color.a);
 	}
 
 	public void SetNowColor(Color _color){
-		nowColor = _color.r + "|" + _color.g + "|" + _color.b + "|" + _color.a;
+		nowColor = string.Format(CultureInfo.InvariantCulture, "{0}|{1}|{2}|{3}", _color.r, _color.g, _color.b, _color.a);
 	}
 
 	/// <summary>
@@ -45,13 +46,13 @@ public class Model3DDataItem {
 			m_lstPosValue = new List<float>();
 			string[] strArr = pos.Split('|');
 			for(int i=0;i<strArr.Length;i++){
-				m_lstPosValue.Add(float.Parse(strArr[i]));
+				m_lstPosValue.Add(float.Parse(strArr[i], CultureInfo.InvariantCulture));
 			}
 		}
 		return new Vector3(m_lstPosValue[0],m_lstPosValue[1],m_lstPosValue[2]);
 	}
 
 	public void SetPos(Vector3 _pos){
-		pos = _pos.x + "|" + _pos.y + "|" + _pos.z;
+		pos = string.Format(CultureInfo.InvariantCulture, "{0}|{1}|{2}", _pos.x, _pos.y, _pos.z);
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using SystemInterface;
 
@@ -29,7 +30,7 @@ public class Model3DData
             string[] nameArray = scale.Split('|');
             for (int i = 0; i < nameArray.Length; i++)
             {
-                m_lstScaleValue.Add(float.Parse(nameArray[i]));
+                m_lstScaleValue.Add(float.Parse(nameArray[i], CultureInfo.InvariantCulture));
             }
         }
         return new Vector3(m_lstScaleValue[0], m_lstScaleValue[1], m_lstScaleValue[2]);
@@ -37,7 +38,7 @@ public class Model3DData
 
     public void SetScale(Vector3 _pos)
     {
-        scale = _pos.x + "|" + _pos.y + "|" + _pos.z;
+        scale = string.Format(CultureInfo.InvariantCulture, "{0}|{1}|{2}", _pos.x, _pos.y, _pos.z);
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using DG;
 
@@ -155,10 +156,11 @@ public class PixelFillingModel : MonoBehaviour
 
 	private Color GetColor(string _color)
 	{
-		// Expects four '|'-separated floats as r|g|b|a; any other shape fails to parse.
+		// Expects four '|'-separated floats as r|g|b|a, written with '.' whatever the locale; any other
+		// shape fails to parse.
 		string[] str = _color.Split ('|');
 
-		Color color = new Color (float.Parse(str [0]), float.Parse(str [1]), float.Parse(str [2]), float.Parse(str [3]));
+		Color color = new Color (float.Parse(str [0], CultureInfo.InvariantCulture), float.Parse(str [1], CultureInfo.InvariantCulture), float.Parse(str [2], CultureInfo.InvariantCulture), float.Parse(str [3], CultureInfo.InvariantCulture));
 		return color;
 	}
 
@@ -234,7 +236,7 @@ public class PixelFillingModel : MonoBehaviour
 		float orthographicSize = 3;
 		if(!string.IsNullOrEmpty(strOrthographicSize))
 		{
-			orthographicSize = float.Parse (strOrthographicSize);
+			orthographicSize = float.Parse (strOrthographicSize, CultureInfo.InvariantCulture);
 		}
 
 		camera.orthographicSize = orthographicSize;

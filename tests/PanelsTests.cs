@@ -1,6 +1,7 @@
 // Jobs J11-J17 (borders, started pictures, my works, pay, settings, multi-part pictures, 3D models) and the
 // seven mends of issue 6, driven through the host program's commands as a player would.
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Linq;
@@ -373,6 +374,39 @@ public class PanelsTests
         Assert.False(On("Canvas/ColorPanel"));
         Assert.True(On("Canvas/SharePanel"));
         Harness.NoErrors();
+    }
+
+    // Issue 15 finds 16 and 7: a model without its optional snapshot size loads, and on a locale that writes
+    // decimals with a comma its colour 0.5 is painted, saved as "0.5" and restored finished.
+    [Fact]
+    public void J17_ModelWithoutSnapshotSizeLoadsAndKeepsDecimalColoursOnACommaLocale()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Harness.Start(1);
+            string json = Path.Combine(ResourcesDir, "Json/Model3DColorData.json");
+            File.WriteAllText(json, File.ReadAllText(json).Replace("\"orthographicSize\":\"3\",", "").Replace("0|0|1|1", "0|0|0.5|1"));
+            Run("call Canvas ChangGame.GameScene3");
+            Run("frames 5");
+            ((MainPanel)UIManage.Instance.GetPanel("MainPanel")).Hide();
+            PixelManage.Instance.Create3D(5010, true);
+            Run("frames 1");
+            Run("click " + Swatch + "3");
+            TapCube("2");
+            Return();
+            Assert.Equal("0|0|0.5|1", Saved().GetSave3DData("5010").lstModel3DDataItem[2].nowColor);
+            ((MainPanel)UIManage.Instance.GetPanel("MainPanel")).Hide();
+            PixelManage.Instance.Create3D(5010, false);
+            Run("frames 1");
+            Assert.False(On("5010/2/Num"));
+            Harness.NoErrors();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     // Issue 6 mend 1: the range power-up reaches column 0 and row 0 (from (1,1) left to (0,1), then down to (0,0)).
