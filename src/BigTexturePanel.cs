@@ -291,13 +291,18 @@ public class BigTexturePanel : UIBase
     }
 
     /// <summary>
-    /// Destroys the list entries but not the assembled-view objects under m_imageBGParent.
+    /// Destroys the list entries and the assembled-view objects under m_imageBGParent.
     /// </summary>
     public void Recycle()
     {
         for (int i = 0; i < m_lstItemObj.Count; i++)
         {
             Destroy(m_lstItemObj[i]);
+        }
+        Destroy(m_imageParent.gameObject);
+        foreach (RawImage imageRaw in m_dicItemImage.Values)
+        {
+            Destroy(imageRaw.gameObject);
         }
         m_lstItemObj.Clear();
         m_dicImage.Clear();

@@ -278,7 +278,7 @@ public class PanelsTests
     }
 
     // J16, issue 6 mend 5 (Return goes back to the multi-part panel, which shows the part's progress) and
-    // mend 3 (with every part finished the assembled picture turns finished).
+    // mend 3 (with every part finished the assembled picture turns finished), and issue 15 find 14.
     [Fact]
     public void J16_MultiPartPictureOpensPartsShowsTheirProgressAndFinishes()
     {
@@ -320,6 +320,10 @@ public class PanelsTests
         Assert.Equal(6, Tex(Gallery + "10020/Image").width);
         Transform works = Harness.Find("Canvas/MainPanel/PageParent/View2/Viewport/Content").transform;
         Assert.Equal(2, Enumerable.Range(0, works.childCount).Count(i => works.GetChild(i).name == "ImageBG"));
+        // Opened again, the assembled view holds the picture and its two parts once.
+        Run("click " + Gallery + "10020/Image");
+        Run("frames 1");
+        Assert.Equal(3, Harness.Find("Canvas/BigTexturePanel/ImageBGParent").transform.childCount);
         Harness.NoErrors();
     }
 
