@@ -42,7 +42,6 @@ public class PixelItem : MonoBehaviour {
 		m_rectTransform = GetComponent<RectTransform>();
 		// The collider is square, sized to the cell's width, with zero depth.
 		GetComponent<BoxCollider> ().size = new Vector3 (1,1,0) * m_rectTransform.sizeDelta.x;
-		m_bIsFinish = false;
 		UIButton uibtn = gameObject.AddComponent<UIButton>();
 		uibtn.OnBindEventClick (Click);
 	}
@@ -269,16 +268,18 @@ public class PixelItem : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Resets the cell so it can be reused: the label shows again, the neighbour list is cleared,
-	/// and the cell is hidden and detached.
+	/// Resets the cell so it can be reused: the label is hidden and forgotten for SetText to choose
+	/// again, the state flags and the neighbour list are cleared, and the cell is hidden and detached.
 	/// </summary>
 	public void Recycle()
 	{
 		if(m_textObj != null)
 		{
-			m_textObj.SetActive(true);
+			m_textObj.SetActive(false);
 		}
-		m_bIsFinish = false;
+		m_textObj = null;
+		m_lstTextNum = null;
+		m_bIsFinish = m_bIsFilling = m_bIsSelect = false;
 		ActiveCol (false);
 		gameObject.SetActive (false);
 		transform.SetParent (null);
