@@ -39,11 +39,11 @@ public class BigTexItemData
     }
 
     /// <summary>
-    /// SetPos does not reset the cache, so after GetPos has run once it keeps returning the old
-    /// value.
+    /// SetPos resets the cache, so the next GetPos parses the new value.
     /// </summary>
     public void SetPos(Vector3 _pos)
     {
+        m_lstPosValue = null;
         pos = string.Format(CultureInfo.InvariantCulture, "{0}|{1}|{2}", _pos.x, _pos.y, _pos.z);
     }
 }

@@ -15,8 +15,8 @@ public class Model3DDataItem {
 	}
 
 	/// <summary>
-	/// Parses strColor once as "r|g|b|a" and caches it; later calls reuse the cached values and
-	/// ignore any later change to strColor.
+	/// Parses strColor once as "r|g|b|a" and caches it; later calls reuse the cached values until
+	/// SetColor sets a new colour.
 	/// </summary>
 	public Color GetColor(){
 		if(m_lstColorValue == null){
@@ -31,6 +31,7 @@ public class Model3DDataItem {
 	}
 
 	public void SetColor(Color _color){
+		m_lstColorValue = null;
 		strColor = string.Format(CultureInfo.InvariantCulture, "{0}|{1}|{2}|{3}", _color.r, _color.g, _color.b, _color.a);
 	}
 
@@ -39,7 +40,7 @@ public class Model3DDataItem {
 	}
 
 	/// <summary>
-	/// Parses pos once as "x|y|z" and caches the result.
+	/// Parses pos once as "x|y|z" and caches the result until SetPos.
 	/// </summary>
 	public Vector3 GetPos(){
 		if(m_lstPosValue == null){
@@ -53,6 +54,7 @@ public class Model3DDataItem {
 	}
 
 	public void SetPos(Vector3 _pos){
+		m_lstPosValue = null;
 		pos = string.Format(CultureInfo.InvariantCulture, "{0}|{1}|{2}", _pos.x, _pos.y, _pos.z);
 	}
 }

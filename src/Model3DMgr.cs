@@ -20,7 +20,7 @@ public class Model3DData
 
     /// <summary>
     /// The scale string must hold at least three '|'-separated floats. It is parsed once and
-    /// cached, and SetScale does not reset that cache.
+    /// cached until SetScale resets that cache.
     /// </summary>
     public Vector3 GetScale()
     {
@@ -38,6 +38,7 @@ public class Model3DData
 
     public void SetScale(Vector3 _pos)
     {
+        m_lstScaleValue = null;
         scale = string.Format(CultureInfo.InvariantCulture, "{0}|{1}|{2}", _pos.x, _pos.y, _pos.z);
     }
 
