@@ -196,8 +196,8 @@ public class ColorPanel : UIBase {
                 colorItem.ActiveFrame(true);
             }
             lineNum++;
-            // Adds a new page only if more colours follow, so exactly 10 colours stay on one page.
-            if(lineNum >= maxLine && i < _lstColor.Count - 1)
+            // Adds a new page only if more swatches follow, so exactly 10 colours stay on one page.
+            if(lineNum >= maxLine && i < iCount - 1)
             {
                 m_colorDrag.AddMaxDragID();
                 posX += 720f;
