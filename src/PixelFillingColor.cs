@@ -1186,11 +1186,17 @@ public class PixelFillingColor : MonoBehaviour
     }
 
     /// <summary>
-    /// Saves whenever the object is destroyed, including through Recycle.
+    /// Saves whenever the object is destroyed, including through Recycle, then frees the textures
+    /// built in Init.
     /// </summary>
     void OnDestroy()
     {
         SaveData();
+        Destroy(m_texPixel);
+        Destroy(m_texTintPixel);
+        Destroy(m_texSelectPixel);
+        Destroy(m_texFillCompletePixed);
+        Destroy(m_texImageNum);
     }
 
     private Material m_particle;
