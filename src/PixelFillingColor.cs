@@ -723,9 +723,7 @@ public class PixelFillingColor : MonoBehaviour
             {
                 Color nextColor = pixelItem.pLstNearItem[i].finishColor;
                 // Only neighbours with the same final colour are considered. Those already correct
-                // are marked visited but not queued, so the fill does not spread through them: a
-                // row of two wrong cells and one correct cell, then more wrong cells, stops at the
-                // correct one.
+                // are queued too, so the fill spreads through cells the player painted.
                 if (pixelItem.finishColor == nextColor)
                 {
                     int x = pixelItem.pLstNearItem[i].x;
@@ -741,14 +739,13 @@ public class PixelFillingColor : MonoBehaviour
                         fillColor.a = 0;
                         m_texSelectPixel.SetPixel(x, y, fillColor);
 
-                        //加入到搜索列表
-                        m_iCheckId++;
-                        m_dicCheckColorItem.Add(m_iCheckId, pixelItem.pLstNearItem[i]);
-
                         m_iFinishCurCount++;
                         AddFinishAssignColor(nextColor);
                         m_dicInitColor[strKey] = nextColor;
                     }
+                    //加入到搜索列表
+                    m_iCheckId++;
+                    m_dicCheckColorItem.Add(m_iCheckId, pixelItem.pLstNearItem[i]);
                     m_lstCheckColorItem.Add(pixelItem.pLstNearItem[i]);
                 }
             }
@@ -837,8 +834,7 @@ public class PixelFillingColor : MonoBehaviour
                 int x = pixelItem.pLstNearItem[i].x;
                 int y = pixelItem.pLstNearItem[i].y;
                 strKey = x + "-" + y;
-                // As in the colour fill, neighbours that are already correct are marked visited
-                // but not queued.
+                // Neighbours that are already correct are marked visited but not queued.
                 if (m_dicInitColor[strKey] != nextColor)
                 {
                     m_texPixel.SetPixel(x, y, nextColor);
