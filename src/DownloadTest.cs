@@ -32,8 +32,8 @@ public class DownloadTest : MonoBehaviour {
         // The request is synchronous, so the frame is blocked until the response arrives; only the
         // read loop yields.
         WebRequest request = WebRequest.Create(url);
-        WebResponse response = request.GetResponse();
-        Stream stream = response.GetResponseStream();
+        using WebResponse response = request.GetResponse();
+        using Stream stream = response.GetResponseStream();
         string dir = path.Substring(0, path.LastIndexOf("/"));
 
         if (!Directory.Exists(dir))
@@ -46,9 +46,9 @@ public class DownloadTest : MonoBehaviour {
             Debug.Log("文件大小  ：  " + ((int)response.ContentLength).ToString());
             int max = (int)response.ContentLength;
             int len = 0;
-            // Reads stop at the reported length or when the stream ends. If no length is reported,
-            // the loop is skipped.
-            while (len < max)
+            // Reads stop at the reported length or when the stream ends. If no length is reported
+            // (-1), they run until the stream ends.
+            while (max < 0 || len < max)
             {
                 // The buffer is about 10 MB and is allocated again on every read.
                 byte[] data = new byte[1024 * 10000];
