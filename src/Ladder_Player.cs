@@ -64,9 +64,8 @@ public class Ladder_Player : MonoBehaviour
     {
         if (can_Jump && Input.GetMouseButtonDown(0))
         {
-            // Input.GetTouch(0) throws when there is no touch, so a mouse click with no touch, as
-            // in the Editor, raises an exception here.
-            if(!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+            // With no touch (a mouse click, as in the Editor) the mouse's pointer id -1 is checked.
+            if(!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
             {
                 anim.SetBool("Jump", true);
                 SoundManager.GetInstance().PlaySound("Ladder/JU_Voice_3");
