@@ -21,9 +21,9 @@ public class InputLogic : MonoBehaviour
         }
         if(Input.GetMouseButton(0))
         {
-            // Reads touch 0, so with no touch (a mouse) GetTouch throws; a drag that starts on UI
-            // is ignored.
-            if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+            // Checks touch 0, or the mouse's pointer id -1 when there is no touch; a drag that starts
+            // on UI is ignored.
+            if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
             {
                 return;
             }
