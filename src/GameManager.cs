@@ -88,12 +88,12 @@ public class GameManager : MonoBehaviour
 
         pauseBtn.transform.DOScale(Vector3.one, 1f);
         scoreText.transform.DOScale(Vector3.one * 2, 1f);
-        // Only the first four backgrounds are put back, stacked about 7.2 apart, to match the step
-        // LoopBg uses.
+        // The five backgrounds are put back, stacked about 7.2 apart, to match the step LoopBg uses.
         bgArray[0].transform.localPosition = new Vector3(0, 14.37f, 0);
         bgArray[1].transform.localPosition = new Vector3(0, 21.5f, 0);
         bgArray[2].transform.localPosition = new Vector3(0, 28.7f, 0);
         bgArray[3].transform.localPosition = new Vector3(0, 35.87f, 0);
+        bgArray[4].transform.localPosition = new Vector3(0, 43.07f, 0);
         can_rocket = true;
         if (lineText!=null)
         {

@@ -324,6 +324,23 @@ public class GamesTests
         Harness.NoErrors();
     }
 
+    // Again after a run that rode the rocket and scrolled the backgrounds: the five backgrounds are stacked
+    // about 7.2 apart again.
+    [Fact]
+    public void Ladder_AgainAfterTheRocketRestacksBackgrounds()
+    {
+        StartLadder("");
+        GameObject rocket = Harness.Find("Player").transform.GetChild(1).gameObject;
+        for (int i = 0; i < 40 && !rocket.activeSelf; i++) Tap(2);
+        Assert.True(rocket.activeSelf, "the player reaches the rocket");
+        Harness.Run("frames 130");
+        FailLadder();
+        Harness.Run("click Canvas/Main Camera/AgainPanel/AgainButton");
+        float[] ys = Harness.Find("BackGround").transform.Cast<Transform>().Select(t => t.localPosition.y).OrderBy(y => y).ToArray();
+        for (int i = 1; i < ys.Length; i++) Assert.InRange(ys[i] - ys[i - 1], 7.1f, 7.3f);
+        Harness.NoErrors();
+    }
+
     // The clothes list eases to 0, 0.45 or 0.9 after a drag, whichever band it was let go in.
     [Fact]
     public void Ladder_ClothesListSnapsAfterADrag()
