@@ -77,10 +77,11 @@ public class ObjectPool
         if (obj == null)
             return;
         obj.SetActive(false);
-        // Duplicates are not checked; recycling the same object twice lets two callers get it.
+        // An object already idle is not added again, so no two callers get it.
         if (pool.ContainsKey(obj.name))
         {
-            pool[obj.name].Add(obj);
+            if (!pool[obj.name].Contains(obj))
+                pool[obj.name].Add(obj);
         }
         else
         {

@@ -325,9 +325,9 @@ public class GamesTests
     }
 
     // Again after a run that rode the rocket and scrolled the backgrounds: the five backgrounds are stacked
-    // about 7.2 apart again.
+    // about 7.2 apart again, and the used rocket is pooled once, so two takers get two rockets.
     [Fact]
-    public void Ladder_AgainAfterTheRocketRestacksBackgrounds()
+    public void Ladder_AgainAfterTheRocketRestacksBackgroundsAndPoolsTheRocketOnce()
     {
         StartLadder("");
         GameObject rocket = Harness.Find("Player").transform.GetChild(1).gameObject;
@@ -338,6 +338,7 @@ public class GamesTests
         Harness.Run("click Canvas/Main Camera/AgainPanel/AgainButton");
         float[] ys = Harness.Find("BackGround").transform.Cast<Transform>().Select(t => t.localPosition.y).OrderBy(y => y).ToArray();
         for (int i = 1; i < ys.Length; i++) Assert.InRange(ys[i] - ys[i - 1], 7.1f, 7.3f);
+        Assert.NotSame(ObjectPool.GetInstance().GetObj("rocket", "Ladder"), ObjectPool.GetInstance().GetObj("rocket", "Ladder"));
         Harness.NoErrors();
     }
 
