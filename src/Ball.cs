@@ -68,9 +68,8 @@ public class Ball : MonoBehaviour
                 combo_Num = 0;
                 FreeFallManager.Instance.isDie = true;
                 Invoke("showDiePanel", 1.5f);
-                // No return here, so the ground check below still runs in the same frame after
-                // death.
                 transform.GetChild(0).gameObject.SetActive(false);
+                return;
             }
         }
         if (Physics.OverlapBox(checkPosition, halfDiameter, Quaternion.identity, LayerMask.GetMask("Ground")).Length > 0)
