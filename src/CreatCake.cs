@@ -43,12 +43,13 @@ public class CreatCake : MonoBehaviour
         }
     }
     /// <summary>
-    /// Any collision stops the slide and spawns the next layer, and because AddCake destroys this
-    /// component it only ever runs once per layer.
+    /// Any collision stops the slide and spawns the next layer, and because AddCake disables this
+    /// component before destroying it, it only ever runs once per layer, even for two hits in one step.
     /// </summary>
     void OnCollisionEnter2D(Collision2D other)
     {
         can_move = false;
+        if (!enabled) return;
         AddCake();
     }
     //生成下一块蛋糕
@@ -85,6 +86,7 @@ public class CreatCake : MonoBehaviour
         float speed = Random.Range(0.07f, 0.088f);
         m_cp.layer = layer + 1;
         m_cp.speed = speed;
+        enabled = false;
         Destroy(this);
 
         //火箭
