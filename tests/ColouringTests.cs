@@ -1,4 +1,4 @@
-// The colouring app (jobs J2-J10 of JOBS.md and the rules of issue 3), driven through the host program from
+// The colouring app (jobs J2-J10 of JOBS.md and the save and refill rules), driven through the host program from
 // the menu: each test fails when its job breaks.
 using System;
 using System.IO;

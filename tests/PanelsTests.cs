@@ -1,5 +1,5 @@
 // Jobs J11-J17 (borders, started pictures, my works, pay, settings, multi-part pictures, 3D models) and the
-// seven mends of issue 6, driven through the host program's commands as a player would.
+// rules under them, driven through the host program's commands as a player would.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -107,7 +107,7 @@ public class PanelsTests
         Tap(Mathf.RoundToInt(p.x), Mathf.RoundToInt(p.y));
     }
 
-    // J11 and issue 6 mend 4 (2D): the finish button offers Yes, which opens the border screen.
+    // J11 (2D): the finish button offers Yes, which opens the border screen.
     [Fact]
     public void J11_FinishedPictureGetsABorderSavedAndShownOnItsThumbnail()
     {
@@ -156,7 +156,7 @@ public class PanelsTests
         Harness.NoErrors();
     }
 
-    // J12 and issue 6 mend 3 (2D): Restart clears the finished mark the picture was recorded under.
+    // J12 (2D): Restart clears the finished mark the picture was recorded under.
     [Fact]
     public void J12_StartedPictureOffersContinueRestartOrCancel()
     {
@@ -210,7 +210,7 @@ public class PanelsTests
         Harness.NoErrors();
     }
 
-    // J14 and issue 6 mend 7: unpaid keeps every lock; paid unlocks the gallery and the multi-part parts and saves.
+    // J14: unpaid keeps every lock; paid unlocks the gallery and the multi-part parts and saves.
     [Fact]
     public void J14_PayAsksTheBillingAndOnlyAPaidAnswerUnlocks()
     {
@@ -277,8 +277,8 @@ public class PanelsTests
         Harness.NoErrors();
     }
 
-    // J16, issue 6 mend 5 (Return goes back to the multi-part panel, which shows the part's progress) and
-    // mend 3 (with every part finished the assembled picture turns finished), and issue 15 find 14.
+    // J16: Return goes back to the multi-part panel, which shows the part's progress; with every part
+    // finished the assembled picture turns finished; opened again after Back it shows one assembled copy.
     [Fact]
     public void J16_MultiPartPictureOpensPartsShowsTheirProgressAndFinishes()
     {
@@ -327,7 +327,8 @@ public class PanelsTests
         Harness.NoErrors();
     }
 
-    // J17, issue 6 mend 4 (3D: the finish button offers Yes, which opens the share panel) and issue 15 find 2.
+    // J17 (3D): the finish button offers Yes, which opens the share panel; a new press on the block last
+    // pressed paints it.
     [Fact]
     public void J17_ModelColoursRotatesZoomsFloodsSavesAndShares()
     {
@@ -380,7 +381,7 @@ public class PanelsTests
         Harness.NoErrors();
     }
 
-    // Issue 15 finds 16 and 7: a model without its optional snapshot size loads, and on a locale that writes
+    // A model without its optional snapshot size loads, and on a locale that writes
     // decimals with a comma its colour 0.5 is painted, saved as "0.5" and restored finished.
     [Fact]
     public void J17_ModelWithoutSnapshotSizeLoadsAndKeepsDecimalColoursOnACommaLocale()
@@ -413,9 +414,9 @@ public class PanelsTests
         }
     }
 
-    // Issue 6 mend 1: the range power-up reaches column 0 and row 0 (from (1,1) left to (0,1), then down to (0,0)).
+    // The range power-up reaches column 0 and row 0 (from (1,1) left to (0,1), then down to (0,0)).
     [Fact]
-    public void Issue6_RangeFillReachesTheLeftColumnAndBottomRow()
+    public void RangeFillReachesTheLeftColumnAndBottomRow()
     {
         Boot(10);
         Open(10);
@@ -427,9 +428,9 @@ public class PanelsTests
         Harness.NoErrors();
     }
 
-    // Issue 6 mend 2: a bomb whose fill runs out after colouring the last cells finishes the picture.
+    // A bomb whose fill runs out after colouring the last cells finishes the picture.
     [Fact]
-    public void Issue6_BombColouringTheLastCellsFinishesThePicture()
+    public void BombColouringTheLastCellsFinishesThePicture()
     {
         Boot(10);
         Open(10);
@@ -443,9 +444,9 @@ public class PanelsTests
         Harness.NoErrors();
     }
 
-    // Issue 6 mend 6: a wrong colour vibrates while error vibration is on, and not once it is switched off.
+    // A wrong colour vibrates while error vibration is on, and not once it is switched off.
     [Fact]
-    public void Issue6_WrongColourVibratesOnlyWithErrorVibrationOn()
+    public void WrongColourVibratesOnlyWithErrorVibrationOn()
     {
         Boot(10);
         Open(10);
