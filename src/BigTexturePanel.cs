@@ -161,7 +161,7 @@ public class BigTexturePanel : UIBase
     {
         for (int i = 0; i < m_iAryItem.Length; i++)
         {
-            GameObject obj = (GameObject) UnityEngine.Object.Instantiate(m_objImage);
+            GameObject obj = Instantiate(m_objImage);
             RawImage imageRaw = obj.GetComponent<RawImage>();
             MainParentImageData data = new MainParentImageData();
             data.m_rawImage = imageRaw;

@@ -79,7 +79,7 @@ public class ColorPanel : UIBase {
     {
         // Init must run before Show, Hide or Update, because they use the references set up here.
         // The loading screen calls Init and then Hide.
-        m_colorPanelBG = GameObject.Find("UICamera/Canvas/ColorPanelBG").gameObject;
+        m_colorPanelBG = GameObject.Find("UICamera/Canvas/ColorPanelBG");
         m_colorPanelBG.SetActive(false);
         m_lstColorItem = new List<ColorItem>();
         m_myPanelRT = this.transform.GetComponent<RectTransform>();

@@ -59,7 +59,7 @@ public class DownloadTest : MonoBehaviour {
                 }
                 file.Write(data, 0, _len);
                 len += _len;
-                float tempF = (float)len / (float)max;
+                float tempF = (float)len / max;
                 Debug.Log(tempF * 100 + "%");
                 yield return new WaitForEndOfFrame();
             }

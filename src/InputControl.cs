@@ -439,7 +439,7 @@ public class InputControl : MonoBehaviour , InFingerEvent
         {
             // The drag baseline is reset at its start so the first Move frame does not include the
             // distance travelled before recognition.
-            m_lastMousePosition = ((Gesture)(gesture)).Position;
+            m_lastMousePosition = gesture.Position;
             m_bIsClickDrag = true;
         }
         else if (gesture.Phase == ContinuousGesturePhase.Ended)

@@ -62,7 +62,7 @@ public class PixelFillingModel : MonoBehaviour
 
 		m_lstNumMR = new List<MeshRenderer>();
 		m_lstFrameObj = new List<GameObject>();
-		m_BG = GameObject.Find("UICamera/Canvas/BG").gameObject;
+		m_BG = GameObject.Find("UICamera/Canvas/BG");
 		m_BG.SetActive(false);
 		m_model =  new GameObject(m_strModelName);
 		m_model.transform.position = new Vector3 (0, 0, 10f);
@@ -107,10 +107,10 @@ public class PixelFillingModel : MonoBehaviour
 			newGrid.transform.localPosition = model3DDataItem.GetPos ();
 			newGrid.transform.localScale = Vector3.one;
 			MeshRenderer meshRender = newGrid.GetComponent<MeshRenderer>();
-			meshRender.material = Instantiate(m_materialGray) as Material;
+			meshRender.material = Instantiate(m_materialGray);
 			PixelModelItem pixelModelItem = newGrid.AddComponent<PixelModelItem>();
 			pixelModelItem.meshRenderer = meshRender;
-			pixelModelItem.SetMaterialColor(Instantiate(m_materialColor) as Material);
+			pixelModelItem.SetMaterialColor(Instantiate(m_materialColor));
 			Color color = model3DDataItem.GetColor();
 			pixelModelItem.SetFinishColor(color);
 			pixelModelItem.SetColor(color);
@@ -126,7 +126,7 @@ public class PixelFillingModel : MonoBehaviour
 
 			GameObject numObj = newGrid.transform.Find ("Num").gameObject;
 			MeshRenderer numMR = numObj.GetComponent<MeshRenderer> ();
-			numMR.material = Instantiate (m_dicNumMaterial [num]) as Material;
+			numMR.material = Instantiate (m_dicNumMaterial [num]);
 
 			m_lstNumMR.Add (numMR);
 

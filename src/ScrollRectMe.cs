@@ -21,17 +21,17 @@ public class ScrollRectMe : ScrollRect
     public override void OnEndDrag(PointerEventData eventData)
     {
         base.OnEndDrag(eventData);
-        if (base.horizontalNormalizedPosition < 0.3f)
+        if (horizontalNormalizedPosition < 0.3f)
         {
-            DOTween.To(() => base.horizontalNormalizedPosition, x => horizontalNormalizedPosition = x, 0, 0.3f);
+            DOTween.To(() => horizontalNormalizedPosition, x => horizontalNormalizedPosition = x, 0, 0.3f);
         }
-        else if (base.horizontalNormalizedPosition >= 0.3 && base.horizontalNormalizedPosition < 0.75f)
+        else if (horizontalNormalizedPosition >= 0.3 && horizontalNormalizedPosition < 0.75f)
         {
-            DOTween.To(() => base.horizontalNormalizedPosition, x => horizontalNormalizedPosition = x, 0.45f, 0.3f);
+            DOTween.To(() => horizontalNormalizedPosition, x => horizontalNormalizedPosition = x, 0.45f, 0.3f);
         }
         else
         {
-            DOTween.To(() => base.horizontalNormalizedPosition, x => horizontalNormalizedPosition = x, 0.9f, 0.3f);
+            DOTween.To(() => horizontalNormalizedPosition, x => horizontalNormalizedPosition = x, 0.9f, 0.3f);
         }
     }
 }

@@ -54,7 +54,7 @@ public class SelectPanel : UIBase
             m_text2.text = "重新开始";
             m_text3.text = "取消";
         }
-        m_image = transform.Find("ImageBG/Image").gameObject.GetComponent<RawImage>() as RawImage;
+        m_image = transform.Find("ImageBG/Image").gameObject.GetComponent<RawImage>();
     }
     public override void Show()
     {
