@@ -54,13 +54,10 @@ public class CaptrueCamera
 
 		//保存纹理成jpg图片 
 		byte[] bytes = screenShot.EncodeToJPG(); 
-		string fileName = null; 
-		string directoryPath = string.Empty; 
 		string fileType = ".jpg"; 
 		// _path must end with a separator, because the name is appended to it directly.
-		fileName = _path + _name + fileType; 
-		directoryPath = _path; 
-		Directory.CreateDirectory (directoryPath);
+		string fileName = _path + _name + fileType; 
+		Directory.CreateDirectory (_path);
 		File.WriteAllBytes (fileName, bytes);
 		return screenShot;
 	}
@@ -117,10 +114,8 @@ public class CaptrueCamera
 		// Each capture overwrites the same file name.
 		string fileNumber = "11111";
 		byte[] bytes = screenShot.EncodeToJPG ();
-		string fileName = null; 
-		string directoryPath = string.Empty; 
-		fileName = Application.persistentDataPath + "/" + m_strScreenShotPath + "/" + fileNumber + fileType; 
-		directoryPath = Path.Combine (Application.persistentDataPath, m_strScreenShotPath); 
+		string fileName = Application.persistentDataPath + "/" + m_strScreenShotPath + "/" + fileNumber + fileType; 
+		string directoryPath = Path.Combine (Application.persistentDataPath, m_strScreenShotPath); 
 		Directory.CreateDirectory (directoryPath);
 		File.WriteAllBytes (fileName, bytes);
 		return screenShot;

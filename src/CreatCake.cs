@@ -83,9 +83,8 @@ public class CreatCake : MonoBehaviour
         }
         CreatCake m_cp = cake.AddComponent<CreatCake>();
         m_cp.direction = direction;
-        float speed = Random.Range(0.07f, 0.088f);
         m_cp.layer = layer + 1;
-        m_cp.speed = speed;
+        m_cp.speed = Random.Range(0.07f, 0.088f);
         enabled = false;
         Destroy(this);
 

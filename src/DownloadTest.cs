@@ -59,8 +59,7 @@ public class DownloadTest : MonoBehaviour {
                 }
                 file.Write(data, 0, _len);
                 len += _len;
-                float tempF = (float)len / max;
-                Debug.Log(tempF * 100 + "%");
+                Debug.Log((float)len / max * 100 + "%");
                 yield return new WaitForEndOfFrame();
             }
             Debug.Log("下载完成");

@@ -8,8 +8,7 @@ public class InputLogic : MonoBehaviour
     #region Unity周期方法
     void Start()
     {
-        GameObject ss = GameObject.Find("UICanvas");
-        remind=  ss.transform.Find("remind");
+        remind = GameObject.Find("UICanvas").transform.Find("remind");
     }
     #endregion
     #region 旋转地图

@@ -115,13 +115,11 @@ public class Ladder_UI : MonoBehaviour
         againPanel.SetActive(false);
         pausePanel.SetActive(false);
         startBtn.SetActive(true);
-        GameObject scoreText=GameObject.Find("Canvas/Main Camera/TextPanel/Score");
-        scoreText.transform.localScale = Vector3.zero;
+        GameObject.Find("Canvas/Main Camera/TextPanel/Score").transform.localScale = Vector3.zero;
         pauseBtn.transform.localScale = Vector3.zero;
         // The main screen shows the saved best score.
         m_maxScoreText.text = GameManager.instance.max_Score.ToString();
-        GameObject myMaxScoreText= m_maxScoreText.gameObject;
-        myMaxScoreText.SetActive(true);
+        m_maxScoreText.gameObject.SetActive(true);
         SoundManager.GetInstance().PlaySound("Ladder/Button");
     }
     //换装

@@ -423,7 +423,6 @@ public class MainPanel : UIBase
             else if (aryItem[indexX] >= 5000)
             {
                 riBG.texture = Get3DTexture(aryItem[indexX].ToString());
-                Model3DData m3dTemp = PlayerData.Instance.GetSave3DData(aryItem[indexX].ToString());
             }
             else
             {
@@ -588,7 +587,6 @@ public class MainPanel : UIBase
             if (aryItem[indexX] >= 5000 && aryItem[indexX] < 10000)
             {
                 riBG.texture = Get3DTexture(aryItem[indexX].ToString());
-                Model3DData m3dTemp = PlayerData.Instance.GetSave3DData(aryItem[indexX].ToString());
             }
             else
             {
@@ -682,7 +680,6 @@ public class MainPanel : UIBase
         else if (_itemName >= 5000)
         {
             _dic[_itemName].texture = Get3DTexture(_itemName.ToString());
-            Model3DData m3dTemp = PlayerData.Instance.GetSave3DData(_itemName.ToString());
         }
         else
         {

@@ -1080,8 +1080,7 @@ public class PixelFillingColor : MonoBehaviour
     /// <param name="_color"></param>
     private void InitAddFinishAssignColor(Color _color)
     {
-        int iSetNum = 0;
-        iSetNum = m_dicColorSetNum[_color];
+        int iSetNum = m_dicColorSetNum[_color];
         m_dicFinishAssignCurCount[iSetNum]++;
 
         if (m_dicFinishAssignCurCount[iSetNum] == m_dicFinishAssignAllCount[iSetNum])
@@ -1119,8 +1118,7 @@ public class PixelFillingColor : MonoBehaviour
     /// <param name="_color"></param>
     private void AddFinishAssignColor(Color _color)
     {
-        int iSetNum = 0;
-        iSetNum = m_dicColorSetNum[_color];
+        int iSetNum = m_dicColorSetNum[_color];
         m_dicFinishAssignCurCount[iSetNum]++;
         if (m_dicFinishAssignCurCount[iSetNum] == m_dicFinishAssignAllCount[iSetNum])
         {
@@ -1171,10 +1169,9 @@ public class PixelFillingColor : MonoBehaviour
         SaveImageData saveImageData = new SaveImageData();
         saveImageData.name = m_strImageName;
 
-        Texture2D texTmp = m_texPixel;
         List<Color> lstColor = new List<Color>(m_texPixel.GetPixels());
-        saveImageData.width = texTmp.width;
-        saveImageData.height = texTmp.height;
+        saveImageData.width = m_texPixel.width;
+        saveImageData.height = m_texPixel.height;
         saveImageData.SetLstColor(lstColor);
 
         PlayerData.Instance.SetSaveImageData(saveImageData);

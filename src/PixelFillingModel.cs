@@ -91,8 +91,7 @@ public class PixelFillingModel : MonoBehaviour
 
 		m_GridData = new List<Model3DDataItem>();
 		//读取存档用来还原数据
-		Model3DData save3Ddata = new Model3DData();
-		save3Ddata = PlayerData.Instance.GetSave3DData(m_strModelName);
+		Model3DData save3Ddata = PlayerData.Instance.GetSave3DData(m_strModelName);
 
 		allModelCube = JsonLoad.Instance.pDicModel3DData [m_strModelName].lstModel3DDataItem.Count;
 		// The count starts at the total number of cubes, and each cube that is finished lowers it;
@@ -310,10 +309,6 @@ public class PixelFillingModel : MonoBehaviour
 	/// </summary>
 	private void SaveDate()
 	{
-		// The SaveImageData object is built and named here.
-		SaveImageData saveImageData = new SaveImageData();
-		saveImageData.name = m_strModelName;
-
 		Model3DData model3Ddata = new Model3DData ();
 		model3Ddata.name = m_strModelName;
 		model3Ddata.lstModel3DDataItem = new List<Model3DDataItem> ();
