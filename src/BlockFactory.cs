@@ -25,17 +25,17 @@ public class BlockFactory : MonoBehaviour
     GameObject CreatBlock()
     {
         // Block types 2 to 4; Random.Range with ints excludes the maximum.
-        int num = Random.Range(2, 5);
+        int blockType = Random.Range(2, 5);
         
-        GameObject go = ObjectPool.GetInstance().GetObj("block" + num.ToString(), "Jump",transform);
+        GameObject go = ObjectPool.GetInstance().GetObj("block" + blockType.ToString(), "Jump",transform);
         // The first call also places a start block at x -1.4 and makes it current.
         if (currentBlock == null)
         {
-            int num2 = Random.Range(2, 5);
-            GameObject go1 = ObjectPool.GetInstance().GetObj("block" + num2.ToString(), "Jump", transform);
-            go1.transform.position = new Vector3(-1.4f, 0, 0);
-            blockArray.Add(go1);
-            currentBlock = go1;
+            int startBlockType = Random.Range(2, 5);
+            GameObject startBlock = ObjectPool.GetInstance().GetObj("block" + startBlockType.ToString(), "Jump", transform);
+            startBlock.transform.position = new Vector3(-1.4f, 0, 0);
+            blockArray.Add(startBlock);
+            currentBlock = startBlock;
         }
         go.transform.SetParent(transform);
         blockArray.Add(go);//创建一个平台就添加到平台记录器中

@@ -312,23 +312,23 @@ public class ColorPanel : UIBase {
     {
         m_iCurImageNum = _id;
     }
-    int m_iTempCount1;
-    int m_iTempCount2;
+    int m_iShownRangeChangeCount;
+    int m_iShownRangeBombCount;
     /// <summary>
     /// The texts are rewritten only when a count changes. Both cache fields start at 0, so a count
     /// of 0 leaves the text as authored in the scene.
     /// </summary>
     void RefreshButtonText()
     {
-        if(m_iTempCount1 != PlayerData.Instance.pRangeChangeFinishCount)
+        if(m_iShownRangeChangeCount != PlayerData.Instance.pRangeChangeFinishCount)
         {
-            m_iTempCount1 = PlayerData.Instance.pRangeChangeFinishCount;
-            m_fillingColorText.text = m_iTempCount1.ToString();
+            m_iShownRangeChangeCount = PlayerData.Instance.pRangeChangeFinishCount;
+            m_fillingColorText.text = m_iShownRangeChangeCount.ToString();
         }
-        if(m_iTempCount2 != PlayerData.Instance.pRangeBombFinishCount)
+        if(m_iShownRangeBombCount != PlayerData.Instance.pRangeBombFinishCount)
         {
-            m_iTempCount2 = PlayerData.Instance.pRangeBombFinishCount;
-            m_bombColorText.text = m_iTempCount2.ToString();
+            m_iShownRangeBombCount = PlayerData.Instance.pRangeBombFinishCount;
+            m_bombColorText.text = m_iShownRangeBombCount.ToString();
         }
 
     }

@@ -99,9 +99,9 @@ public class CreatCake : MonoBehaviour
             if (num>10)
             {
                 GameManager.instance.can_rocket = false;
-                GameObject ss = ObjectPool.GetInstance().GetObj("rocket", "Ladder", transform.parent);
-                ss.transform.localPosition = new Vector3(5*direction, cake.transform.localPosition.y + 10, 0);
-                ss.transform.DOMoveX(0, 1f);
+                GameObject rocket = ObjectPool.GetInstance().GetObj("rocket", "Ladder", transform.parent);
+                rocket.transform.localPosition = new Vector3(5*direction, cake.transform.localPosition.y + 10, 0);
+                rocket.transform.DOMoveX(0, 1f);
             }
         }
     }

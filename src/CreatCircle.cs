@@ -205,8 +205,8 @@ public class CreatCircle : MonoBehaviour
         // destroyTime.
         if (currentUpCricle.name == "circle_1")
         {
-            Transform p17 = currentUpCricle.Find("p16");
-            p17.DOLocalMove(new Vector3(8.43f, dropHight, -8.43f),destroyTime);
+            Transform p16 = currentUpCricle.Find("p16");
+            p16.DOLocalMove(new Vector3(8.43f, dropHight, -8.43f),destroyTime);
         }
         else if (currentUpCricle.name == "circle_2")
         {

@@ -233,7 +233,7 @@ public class GameManager : MonoBehaviour
         // only cleared in StartCake.
         if (cakeList.Count > 15)
         {
-            ObjectPool.GetInstance().RecycleUntreatedOjb2();
+            ObjectPool.GetInstance().RecycleOldestUntreatedObj();
         }
     }
 

@@ -28,8 +28,8 @@ public class Ladder_Player : MonoBehaviour
     {
         // This script creates the GameManager object itself, so the scene must not hold its own
         // copy, or the two copies would fight over instance.
-        GameObject GameManager = new GameObject("GameManger");
-        GameManager.AddComponent<GameManager>();
+        GameObject gameManager = new GameObject("GameManger");
+        gameManager.AddComponent<GameManager>();
         m_Camera = GameObject.Find("Canvas/Main Camera").transform;
         anim = GetComponent<Animator>();
         rigid2D = GetComponent<Rigidbody2D>();

@@ -83,7 +83,7 @@ public class Ladder_UI : MonoBehaviour
         // Init(true) resets the player and camera and then calls CameraMove, which starts a new
         // run once the zoom finishes.
         p_player.Init(true);
-        ObjectPool.GetInstance().RecycleUntreatedOjb();
+        ObjectPool.GetInstance().RecycleUntreatedObj();
         againPanel.SetActive(false);
         pausePanel.SetActive(false);
         SoundManager.GetInstance().PlaySound("Ladder/Button");
@@ -111,7 +111,7 @@ public class Ladder_UI : MonoBehaviour
         // status stays Pause.
         p_player.Init(false);
         GameManager.instance.status = GameManager.Status.Pause;
-        ObjectPool.GetInstance().RecycleUntreatedOjb();
+        ObjectPool.GetInstance().RecycleUntreatedObj();
         againPanel.SetActive(false);
         pausePanel.SetActive(false);
         startBtn.SetActive(true);

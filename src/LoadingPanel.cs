@@ -37,9 +37,9 @@ public class LoadingPanel : UIBase {
         // Waits one frame before the other screens are initialised.
         yield return 0;
 
-        MainPanel mainPlane = (MainPanel)UIManage.Instance.GetPanel("MainPanel");
-        mainPlane.Init();
-        mainPlane.Hide();
+        MainPanel mainPanel = (MainPanel)UIManage.Instance.GetPanel("MainPanel");
+        mainPanel.Init();
+        mainPanel.Hide();
 
         if (SystemCaller.Instance.LanguageSwitch() == 1)
         {
@@ -48,12 +48,12 @@ public class LoadingPanel : UIBase {
         }
         // Each screen is initialised and then hidden, so its references exist before any other
         // screen shows it.
-        ColorPanel colorPlane = (ColorPanel)UIManage.Instance.GetPanel("ColorPanel");
-        colorPlane.Init();
-        colorPlane.Hide();
-        SelectPanel selectPlane = (SelectPanel)UIManage.Instance.GetPanel("SelectPanel");
-        selectPlane.Init();
-        selectPlane.Hide();
+        ColorPanel colorPanel = (ColorPanel)UIManage.Instance.GetPanel("ColorPanel");
+        colorPanel.Init();
+        colorPanel.Hide();
+        SelectPanel selectPanel = (SelectPanel)UIManage.Instance.GetPanel("SelectPanel");
+        selectPanel.Init();
+        selectPanel.Hide();
 
         StrainerPanel strainerPanel = (StrainerPanel)UIManage.Instance.GetPanel("StrainerPanel");
         strainerPanel.Init();
@@ -63,16 +63,16 @@ public class LoadingPanel : UIBase {
         sharePanel.Init();
         sharePanel.Hide();
 
-        BigTexturePanel bigTexPlane = (BigTexturePanel)UIManage.Instance.GetPanel("BigTexturePanel");
-        bigTexPlane.Init();
-        bigTexPlane.Hide();
+        BigTexturePanel bigTexPanel = (BigTexturePanel)UIManage.Instance.GetPanel("BigTexturePanel");
+        bigTexPanel.Init();
+        bigTexPanel.Hide();
 
         PayPanel payPanel = (PayPanel)UIManage.Instance.GetPanel("PayPanel");
         payPanel.Init();
         payPanel.Hide();
 
         Hide();
-        mainPlane.Show();
+        mainPanel.Show();
        
     }
 

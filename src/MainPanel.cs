@@ -380,8 +380,8 @@ public class MainPanel : UIBase
                 goImage.SetActive(true);
                 // The overlay texture name is the id plus 4 plus the filter number, e.g. id 30
                 // with filter 2 loads "36". A filter of 0 means no overlay.
-                int iCold = aryItem[indexX] + 4+iFilterNum;
-                riImage.texture = ResourcesManage.Instance.LoadTexture("2D/Textures3/", iCold.ToString());
+                int iFlowerID = aryItem[indexX] + 4+iFilterNum;
+                riImage.texture = ResourcesManage.Instance.LoadTexture("2D/Textures3/", iFlowerID.ToString());
             }
 
             m_dicMainFlowerImage.Add(aryItem[indexX], riImage);
@@ -563,8 +563,8 @@ public class MainPanel : UIBase
             if (iFilterNum != 0)
             {
                 goImage.SetActive(true);
-                int iCold = aryItem[indexX] + 4 + iFilterNum;
-                riImage.texture = ResourcesManage.Instance.LoadTexture("2D/Textures3/", iCold.ToString());
+                int iFlowerID = aryItem[indexX] + 4 + iFilterNum;
+                riImage.texture = ResourcesManage.Instance.LoadTexture("2D/Textures3/", iFlowerID.ToString());
             }
 
             m_dicCollectFlowerImage.Add(aryItem[indexX], riImage);
@@ -882,8 +882,8 @@ public class MainPanel : UIBase
             if (iFilterNum != 0)
             {
                 _dic[item].gameObject.SetActive(true);
-                int iCold = item + 4 + iFilterNum;
-                _dic[item].texture = ResourcesManage.Instance.LoadTexture("2D/Textures3/", iCold.ToString());
+                int iFlowerID = item + 4 + iFilterNum;
+                _dic[item].texture = ResourcesManage.Instance.LoadTexture("2D/Textures3/", iFlowerID.ToString());
             }
             else
             {

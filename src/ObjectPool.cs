@@ -92,7 +92,7 @@ public class ObjectPool
     /// <summary>
     /// 回收要回收的对象，定位预制体发生修改时，添加到对象中
     /// </summary>
-    public void RecycleUntreatedOjb()
+    public void RecycleUntreatedObj()
     {
         for (int i = untreatedObj.Count - 1; i >= 0; i--)
         {
@@ -103,7 +103,7 @@ public class ObjectPool
     /// <summary>
     /// Throws when untreatedObj is empty.
     /// </summary>
-    public void RecycleUntreatedOjb2()
+    public void RecycleOldestUntreatedObj()
     {
         RecycleObj(untreatedObj[0]);
         untreatedObj.RemoveAt(0);

@@ -20,7 +20,7 @@ public class PixelFillingModel : MonoBehaviour
 	private List<MeshRenderer> m_lstModelMeshRender;		//所有格子的meshrender
 	private bool m_bIsReset;				//是否开始还原
 	private List<Color> m_lstColor;			//颜色列表
-	private Dictionary<Color, int> m_disColorSetNum;			//颜色对应数据
+	private Dictionary<Color, int> m_dicColorSetNum;			//颜色对应数据
 	private Camera m_camera;
 	public Camera pCamera{
 		get{ return m_camera;}
@@ -74,7 +74,7 @@ public class PixelFillingModel : MonoBehaviour
 		// 0.5 allows 0.5 to 2.0.
 		m_fMaxScaleFactor = m_fScaleFactor * 4;
 		m_lstColor = new List<Color>();
-		m_disColorSetNum = new Dictionary<Color, int>();
+		m_dicColorSetNum = new Dictionary<Color, int>();
 		m_camera3d = GameObject.Find("3DCamera");
 		if(m_camera3d == null)
 		{
@@ -119,9 +119,9 @@ public class PixelFillingModel : MonoBehaviour
 			{
 				m_lstColor.Add (color);
 				cubeLV ++;
-				m_disColorSetNum.Add (color, cubeLV);
+				m_dicColorSetNum.Add (color, cubeLV);
 			}
-			int num = m_disColorSetNum [color];
+			int num = m_dicColorSetNum [color];
 
 			GameObject numObj = newGrid.transform.Find ("Num").gameObject;
 			MeshRenderer numMR = numObj.GetComponent<MeshRenderer> ();
@@ -217,7 +217,7 @@ public class PixelFillingModel : MonoBehaviour
 	/// </summary>
 	public void Recycle()
 	{
-		SaveDate ();
+		SaveData ();
 		m_model.transform.eulerAngles = m_modelInitAngles;
 		m_model.transform.localScale = Vector3.one * m_fMinScaleFactor;
 		for(int i = 0; i < m_lstNumMR.Count; i ++)
@@ -307,7 +307,7 @@ public class PixelFillingModel : MonoBehaviour
 	/// <summary>
 	/// 保存数据
 	/// </summary>
-	private void SaveDate()
+	private void SaveData()
 	{
 		Model3DData model3Ddata = new Model3DData ();
 		model3Ddata.name = m_strModelName;
@@ -317,7 +317,7 @@ public class PixelFillingModel : MonoBehaviour
 		{
 			model3Ddata.lstModel3DDataItem.Add (m_GridData [i]);
 		}
-		PlayerData.Instance.SetSave3DDate (model3Ddata);
+		PlayerData.Instance.SetSave3DData (model3Ddata);
 		PlayerData.Instance.Save ();
 	}
 }

@@ -137,7 +137,7 @@ public class PlayerData
         return m_data.lstSave3DData.Find(d => d.name == _name);
     }
 
-    public void SetSave3DDate(Model3DData _data)
+    public void SetSave3DData(Model3DData _data)
     {
         m_data.lstSave3DData.RemoveAll(d => d.name == _data.name);
         m_data.lstSave3DData.Add(_data);
