@@ -200,7 +200,7 @@ public class ColorPanel : UIBase {
             if(lineNum >= maxLine && i < iCount - 1)
             {
                 m_colorDrag.AddMaxDragID();
-                posX += 720f;
+                posX += m_colorDrag.m_fWidth;
                 spacing_y_num = 0;
                 lineNum = 0;
             }

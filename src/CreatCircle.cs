@@ -165,8 +165,8 @@ public class CreatCircle : MonoBehaviour
     #region 回收片
     IEnumerator RecycleCircle(GameObject obj)
     {
-        // Waits past the 0.5 second fly-out tween before the ring goes back to the pool.
-        yield return new WaitForSeconds(0.5f+0.04f);
+        // Waits just past the fly-out tween before the ring goes back to the pool.
+        yield return new WaitForSeconds(destroyTime + 0.04f);
         ObjectPool.GetInstance().RecycleObj(obj);
         obj.transform.SetParent(transform);
     }
