@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using System.Security.Cryptography;
-using System.Collections.Generic;
-
 public class LoadingPanel : UIBase {
 
     public float pTime = 1.5f;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.UI;
 
