@@ -87,7 +87,6 @@ public class GameManager : MonoBehaviour
         GameObject pauseBtn= GameObject.Find("Canvas/Main Camera/UIPanel/PauseButton");
 
         pauseBtn.transform.DOScale(Vector3.one, 1f);
-        scoreText.transform.DOScale(Vector3.one * 2, 1f);
         // The five backgrounds are put back, stacked about 7.2 apart, to match the step LoopBg uses.
         bgArray[0].transform.localPosition = new Vector3(0, 14.37f, 0);
         bgArray[1].transform.localPosition = new Vector3(0, 21.5f, 0);

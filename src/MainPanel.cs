@@ -212,7 +212,6 @@ public class MainPanel : UIBase
         m_button1.OnBindEventClick(ClickButton);
         m_button2.OnBindEventClick(ClickButton);
         m_button3.OnBindEventClick(ClickButton);
-        m_button3.OnBindEventClick(ClickButton);
         m_button4.OnBindEventClick(ClickButton);
         ButtonImageChange(m_button1.transform, true);
         ButtonImageChange(m_button2.transform, false);

@@ -485,7 +485,7 @@ public class PixelFillingColor : MonoBehaviour
         Color color = m_imageSelect.color;
         // Selection grey runs from 0.7 at zoom 1 up to 1; at alpha 0.4 it is 1.1, which is clamped
         // to 1.
-        float fcolor = alpha * 1.0f + 0.7f;
+        float fcolor = alpha + 0.7f;
         if (fcolor >= 1)
         {
             fcolor = 1;

@@ -79,13 +79,11 @@ public class PixelItem : MonoBehaviour {
 		// number.
 		if(m_finishColor == _color)
 		{
+			if(m_textObj != null)
 			{
-				if(m_textObj != null)
-				{
-					m_textObj.SetActive(false);
-				}
-				m_bIsFinish = true;
+				m_textObj.SetActive(false);
 			}
+			m_bIsFinish = true;
 		}
 		// Any colour other than the starting one counts as filling, even when it is the finished
 		// colour.
@@ -113,13 +111,11 @@ public class PixelItem : MonoBehaviour {
 		}
 		if(m_finishColor == _color)
 		{
+			if(m_textObj != null)
 			{
-				if(m_textObj != null)
-				{
-					m_textObj.SetActive(false);
-				}
-				m_bIsFinish = true;
+				m_textObj.SetActive(false);
 			}
+			m_bIsFinish = true;
 		}
 		else
 		{
