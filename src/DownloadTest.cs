@@ -52,13 +52,13 @@ public class DownloadTest : MonoBehaviour {
             {
                 // The buffer is about 10 MB and is allocated again on every read.
                 byte[] data = new byte[1024 * 10000];
-                int _len = stream.Read(data, 0, data.Length);
-                if (_len <= 0)
+                int readCount = stream.Read(data, 0, data.Length);
+                if (readCount <= 0)
                 {
                     break;
                 }
-                file.Write(data, 0, _len);
-                len += _len;
+                file.Write(data, 0, readCount);
+                len += readCount;
                 Debug.Log((float)len / max * 100 + "%");
                 yield return new WaitForEndOfFrame();
             }

@@ -225,7 +225,7 @@ public class PixelFillingModel : MonoBehaviour
 			m_lstNumMR[i].gameObject.SetActive (false);
 			m_lstFrameObj [i].SetActive (false);
 		}
-		CaptrueCamera temp = new CaptrueCamera();
+		CaptrueCamera captureCamera = new CaptrueCamera();
 		GameObject photographCamera = Instantiate(Resources.Load("3D/PhotographCamera")) as GameObject;
 		photographCamera.transform.position = new Vector3 (0, 0, -1);
 		Camera camera = photographCamera.GetComponent<Camera> ();
@@ -239,7 +239,7 @@ public class PixelFillingModel : MonoBehaviour
 		}
 
 		camera.orthographicSize = orthographicSize;
-		temp.CaptureScreen (camera, new Rect (0, 0, 512, 512), Application.persistentDataPath + "/" + "3D" +"/" + "Textures3D" + "/", m_strModelName);
+		captureCamera.CaptureScreen (camera, new Rect (0, 0, 512, 512), Application.persistentDataPath + "/" + "3D" +"/" + "Textures3D" + "/", m_strModelName);
 		Destroy (photographCamera);
 		m_BG.SetActive(true);
 		m_camera3d.SetActive(false);
